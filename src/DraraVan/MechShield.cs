@@ -1,0 +1,10 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+
+namespace DraraVan
+{
+    public class MechShield : Status
+    {
+        public GameObject SkillShield;
+    }
+}

@@ -1,0 +1,9 @@
+namespace TurboSquad
+{
+    [System.Serializable]
+    public class PlayerAttachment
+    {
+        public int DataId;
+        public string JsonData;
+    }
+}

@@ -1,0 +1,9 @@
+namespace TurboSquad
+{
+    [System.Serializable]
+    public class PlayerGunSpec
+    {
+        public string Name;
+        public string JsonData;
+    }
+}
