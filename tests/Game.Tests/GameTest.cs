@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test starts on a fresh engine with its own preferences folder.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "exobot-tests", Guid.NewGuid().ToString("N"));
+
+        protected GameTest()
+        {
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Folder);
+            EngineHost.EchoLog = false;
+            EngineHost.Reset();
+            Scenes.Register();
+        }
+
+        public virtual void Dispose()
+        {
+            EngineHost.Reset();
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+
+        protected static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) EngineHost.Step(Commands.FrameTime);
+        }
+
+        protected static T Field<T>(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new ArgumentException(name);
+        }
+    }
+}
