@@ -1,7 +1,6 @@
 using Mech.Data;
 using TurboSquad;
-using TurboSquad.Constants;
-using TurboSquad.Definitions;
+using static TurboSquad.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

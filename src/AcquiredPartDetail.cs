@@ -2,7 +2,7 @@ using Mech.Data;
 using System;
 using System.Collections.Generic;
 using TurboSquad;
-using TurboSquad.Constants;
+using static TurboSquad.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

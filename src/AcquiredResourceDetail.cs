@@ -2,7 +2,6 @@ using GameSparks.Api.Requests;
 using GameSparks.Core;
 using Util;
 using TurboSquad;
-using TurboSquad.Definitions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using Mech.Data;
 using System.Collections;
 using System.Collections.Generic;
-using TurboSquad.Definitions;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UIController = GameUI.UIController;
 
 /// <summary>
 /// One list entry: icon, name, owned count and level lock for a single craftable attachment.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using IxsaNia;
+using TurboSquad;
 using DraraVan;
 using Mech.Data;
 
@@ -300,7 +300,7 @@ public class CraftItemDetail : MonoBehaviour
                 {
                     // An Empty first enhancement hides the row and ends the init, because nothing
                     // follows this branch.
-                    if (enhanceProperty.Enhancements[0].Enhance == AttachmentEnhanceType.Empty && enhanceStat != null)
+                    if (enhanceProperty.Enhancements[0].Enhance == EnhanceType.None && enhanceStat != null)
                     {
                         enhanceStat.gameObject.SetActive(false);
                         return;

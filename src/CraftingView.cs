@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UIController = GameUI.UIController;
 using EquippableAttachment = Mech.Data.EquippableAttachment;
 using WeaponAttachment = Mech.Data.WeaponAttachment;
 using AttachmentEnhancer = Mech.Data.AttachmentEnhancer;

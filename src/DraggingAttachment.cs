@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mech.Data;
-using IxsaNia.Constants;
+using static TurboSquad.Constants;
 using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,3 +1,4 @@
+using Mech.Data;
 using System;
 using UnityEngine;
 

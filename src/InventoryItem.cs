@@ -1,6 +1,6 @@
 using GameSparks.Api.Responses;
 using Mech.Data;
-using IxsaNia.Constants;
+using static TurboSquad.Constants;
 using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using Mech.Data;
 using System;
 using System.Collections.Generic;
 using TurboSquad;
-using TurboSquad.Definitions;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

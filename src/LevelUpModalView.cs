@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mech.Data;
-using Service.GS;
-using TurboSquad.Constants;
+using static TurboSquad.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 

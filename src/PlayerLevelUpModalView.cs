@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
 using Mech.Data;
-using Service.GS;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using Purchasing;
 using TMPro;
 using TurboSquad;
 using DraraVan;
-using TurboSquader;
 using UnityEngine;
 using UnityEngine.U2D;
 using Mech.Data;

@@ -1,5 +1,5 @@
 using Mech.Data;
-using TurboSquad.Constants;
+using static TurboSquad.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -36,7 +36,10 @@ namespace UnityEngine
 
         static EngineHost() => Reset();
 
-        /// <summary>Destroys every object (the kept ones too) and starts again with an empty scene at time zero.</summary>
+        /// <summary>
+        /// Destroys every object (the kept ones too) and starts again, as a new run would: an empty scene at time
+        /// zero, no input, no subscribers to the engine's events.
+        /// </summary>
         public static void Reset()
         {
             if (active != null)
@@ -51,6 +54,8 @@ namespace UnityEngine
             building = 0;
             Time.Reset();
             Input.Reset();
+            SceneManager.Reset();
+            Application.Reset();
             active = NewScene("Untitled");
             dontDestroy = NewScene("DontDestroyOnLoad");
         }

@@ -31,5 +31,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => EngineHost.ActiveScene;
 
         internal static void RaiseSceneLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
+
+        internal static void Reset() => sceneLoaded = null;
     }
 }

@@ -157,6 +157,8 @@ namespace UnityEngine
 
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
+        internal static void Reset() => logMessageReceived = null;
+
         /// <summary>The game's data folder: STREAMING_ASSETS_PATH, else the nearest "data" folder above the working or program folder.</summary>
         public static string streamingAssetsPath =>
             Environment.GetEnvironmentVariable("STREAMING_ASSETS_PATH") ?? FindUp("data") ?? Path.GetFullPath("data");

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>Signs in with the device and reads the player's profile, once the game data is ready.</summary>
+public class LoginControl : MonoBehaviour
+{
+    public static LoginControl Instance;
+
+    [SerializeField] private GameSparksFunction gameSparksFunction;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this) Instance = null;
+    }
+
+    public void Init()
+    {
+        gameSparksFunction.DeviceAuthentication();
+        GameSparksManager.Instance.GetPlayerData(success => GameMain.Instance.IsAlreadyLogin = success);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mech.Data
+{
+    public enum EquipSide
+    {
+        None,
+        Front,
+        Back,
+        Left,
+        Right
+    }
+}

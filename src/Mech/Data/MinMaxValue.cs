@@ -1,0 +1,8 @@
+namespace Mech.Data
+{
+    public struct MinMaxValue
+    {
+        public float Min;
+        public float Max;
+    }
+}
