@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -158,21 +159,34 @@ namespace Example
             Frame();
         }
 
-        /// <summary>Calls a public method of a component on the object, converting the arguments, as a scene button's listener would.</summary>
+        /// <summary>
+        /// Calls a public method of a component on the object, as a scene button's listener would: a number, text or
+        /// enum argument is converted, a component argument is the one on the object at that path, any other is JSON;
+        /// a params array may be left out.
+        /// </summary>
         public static object Call(GameObject target, string componentMethod, string[] args)
         {
             string[] names = componentMethod.Split('.');
             Component component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == names[0])
                 ?? throw new ArgumentException(target.name + " has no " + names[0]);
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == names[1] && m.GetParameters().Length == args.Length)
+                .FirstOrDefault(m => m.Name == names[1] && (m.GetParameters().Length == args.Length || IsParams(m, args.Length)))
                 ?? throw new ArgumentException(names[0] + " has no public " + names[1] + " with " + args.Length + " arguments");
             ParameterInfo[] parameters = method.GetParameters();
-            object[] values = new object[args.Length];
-            for (int i = 0; i < args.Length; i++)
+            object[] values = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
             {
                 Type t = parameters[i].ParameterType;
-                values[i] = t.IsEnum ? Enum.Parse(t, args[i]) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+                if (i == args.Length)
+                    values[i] = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsEnum)
+                    values[i] = Enum.Parse(t, args[i]);
+                else if (typeof(Component).IsAssignableFrom(t))
+                    values[i] = Find(args[i]).GetComponent(t) ?? throw new ArgumentException(args[i] + " has no " + t.Name);
+                else if (t.IsPrimitive || t == typeof(string))
+                    values[i] = Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+                else
+                    values[i] = JsonConvert.DeserializeObject(args[i], t);
             }
             try
             {
@@ -183,6 +197,13 @@ namespace Example
                 Debug.LogException(e.InnerException);
                 return null;
             }
+        }
+
+        /// <summary>A method whose last parameter is a params array, called without it.</summary>
+        static bool IsParams(MethodInfo m, int count)
+        {
+            ParameterInfo[] p = m.GetParameters();
+            return p.Length == count + 1 && p[count].IsDefined(typeof(ParamArrayAttribute), false);
         }
 
         void Show(GameObject go, int depth)

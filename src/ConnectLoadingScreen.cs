@@ -74,7 +74,7 @@ public class ConnectLoadingScreen : MonoBehaviour
 
             restartGameCoroutine = StartCoroutine(RestartGame());
         }
-        else
+        else if (loadingCount == 0)
         {
             IsLoading = false;
             

@@ -35,6 +35,8 @@ public class GameSparksManager
         Player player = GameMain.Instance.Player;
         player.Level = state.Value<int?>("Level") ?? player.Level;
         player.League = state.Value<int?>("League") ?? player.League;
+        player.LastLeague = state.Value<int?>("LastLeague") ?? player.LastLeague;
+        player.MaxLeague = state.Value<int?>("MaxLeague") ?? player.MaxLeague;
         player.Metal = state.Value<int?>("Metal") ?? player.Metal;
         player.Gems = state.Value<int?>("Gems") ?? player.Gems;
         player.Token = state.Value<int?>("Token") ?? player.Token;

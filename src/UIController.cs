@@ -1,5 +1,4 @@
 using GameSparks.Api.Requests;
-using Purchasing;
 using TMPro;
 using TurboSquad;
 using DraraVan;
@@ -8,7 +7,6 @@ using UnityEngine.U2D;
 using Mech.Data;
 using System.Collections;
 using System.Collections.Generic;
-using Mech.Garage;
 using uGUIPanelManager;
 using System.Linq;
 using System;

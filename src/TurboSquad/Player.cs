@@ -12,6 +12,9 @@ namespace TurboSquad
     {
         public int Level = 1;
         public int League = 1;
+        /// <summary>The league the player was last shown, and the highest one reached (from the profile).</summary>
+        public int LastLeague = 1;
+        public int MaxLeague = 1;
         public int Metal;
         public int Gems;
         public int Token;
@@ -35,6 +38,19 @@ namespace TurboSquad
         }
 
         public bool IsEnoughItem(int itemId, int amount) => Items.Any(x => x.ID == itemId && x.Amount >= amount);
+
+        /// <summary>
+        /// Shows the league-up pop-up when the league has risen since the player was last shown it, with the
+        /// server's reward only the first time that league is reached.
+        /// </summary>
+        public void CheckLeagueUp()
+        {
+            bool up = League > LastLeague, firstTime = League > MaxLeague;
+            LastLeague = League;
+            MaxLeague = System.Math.Max(MaxLeague, League);
+            if (up)
+                UIController.Instance.PlayerLeagueUpModalView.ShowLeagueUp(League, firstTime);
+        }
 
         public void SavePlayerGems(int gems) => Gems = gems;
 

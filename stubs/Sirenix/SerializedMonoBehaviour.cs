@@ -1,4 +1,4 @@
-// Stand-in for Odin Inspector's SerializedMonoBehaviour: a script whose dictionaries and other fields are serialized.
+// Stand-in for Odin Inspector's SerializedMonoBehaviour and SerializedScriptableObject: scripts and data assets whose dictionaries and other fields are serialized.
 using UnityEngine;
 
 namespace Sirenix.OdinInspector
@@ -13,5 +13,10 @@ namespace Sirenix.OdinInspector
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
         }
+    }
+
+    /// <summary>A data asset whose dictionaries are serialized.</summary>
+    public class SerializedScriptableObject : ScriptableObject
+    {
     }
 }

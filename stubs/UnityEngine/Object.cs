@@ -131,4 +131,9 @@ namespace UnityEngine
             return null;
         }
     }
+
+    /// <summary>A data asset outside every scene (created with new by the host).</summary>
+    public class ScriptableObject : Object
+    {
+    }
 }

@@ -1,0 +1,35 @@
+using Mech.Data;
+using UnityEngine;
+
+/// <summary>The four sides' grids of a vehicle.</summary>
+public class EquippableGridControl : MonoBehaviour
+{
+    [SerializeField] private EquippableGrids front;
+    [SerializeField] private EquippableGrids back;
+    [SerializeField] private EquippableGrids left;
+    [SerializeField] private EquippableGrids right;
+
+    public void SetupGrid(PlayerMech mech)
+    {
+        foreach (var side in mech.Vehicle.EquippableGrids)
+            GetEquippableGrid(side.Key).Setup(side.Value);
+        gameObject.SetActive(true);
+    }
+
+    public void Close()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public EquippableGrids GetEquippableGrid(EquipSide side)
+    {
+        switch (side)
+        {
+            case EquipSide.Front: return front;
+            case EquipSide.Back: return back;
+            case EquipSide.Left: return left;
+            case EquipSide.Right: return right;
+        }
+        return null;
+    }
+}

@@ -1,0 +1,6 @@
+public enum UICameraBgType
+{
+    CraftDetail,
+    VehicleStorage,
+    VehicleShop
+}
