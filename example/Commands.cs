@@ -103,14 +103,26 @@ namespace Example
         /// <summary>The object at a path that starts with a root object's name (inactive objects too).</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = path.Split('/');
             foreach (GameObject root in EngineHost.Roots())
             {
                 if (root.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+                Transform t = root.transform;
+                for (int i = 1; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
                 if (t != null) return t.gameObject;
             }
             throw new ArgumentException("no object at " + path);
+        }
+
+        /// <summary>The first child of that name; "NAME#N" is the Nth child of that name (list entries share one).</summary>
+        static Transform Child(Transform parent, string name)
+        {
+            int hash = name.LastIndexOf('#'), n;
+            if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out n)) n = 1;
+            else name = name.Substring(0, hash);
+            for (int i = 0; i < parent.childCount; i++)
+                if (parent.GetChild(i).name == name && --n == 0) return parent.GetChild(i);
+            return null;
         }
 
         static PointerEventData Pointer(GameObject target)

@@ -102,7 +102,7 @@ namespace Example
             BuildTopBar(canvas);
             BuildHangar(canvas);
             // The places of the crafting screen and the vehicle storage, whose screens are not in this scene yet.
-            Layer(UIController.CraftScreen.ScreenTag, "Craft", canvas);
+            BuildCraft(canvas);
             Layer(UIController.VehicleStorageScreen.ScreenTag, "VehicleStorage", canvas);
             Panel("PlayerProfile", Layer(UIController.ProfileScreen.ScreenTag, "ProfileLayer", canvas), typeof(PlayerProfileView));
             Panel("Leaderboard", Layer(UIController.Leaderboard.ScreenTag, "LeaderboardLayer", canvas), typeof(LeaderboardView));

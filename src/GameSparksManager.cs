@@ -52,11 +52,28 @@ public class GameSparksManager
     public void GetPlayerData(Action<bool> callback) =>
         Send("GET_PLAYER_DATA", null, (ok, data) => callback?.Invoke(ok));
 
-    public void CraftAttachment(int attachmentId, Action<bool> callback) =>
-        Send("CRAFT_ATTACHMENT", new Dictionary<string, object> { { "AttachmentId", attachmentId } }, (ok, data) => callback(ok));
+    /// <summary>Shows the answer's rewards, if any, in the reward pop-up.</summary>
+    static void ShowRewards(JObject data, Action<RewardData[]> show)
+    {
+        RewardData[] rewards = Rewards(data);
+        if (rewards.Length > 0) show(rewards);
+    }
 
+    /// <summary>The crafted part is shown in the reward pop-up before the caller is called back.</summary>
+    public void CraftAttachment(int attachmentId, Action<bool> callback) =>
+        Send("CRAFT_ATTACHMENT", new Dictionary<string, object> { { "AttachmentId", attachmentId } }, (ok, data) =>
+        {
+            if (ok) ShowRewards(data, UIController.Instance.ItemAcquiredView.ShowRewards);
+            callback(ok);
+        });
+
+    /// <summary>Opens a crate; its rewards are shown one by one in the reward pop-up.</summary>
     public void ClaimItem(int crateItemId, Action<bool> callback) =>
-        Send("CLAIM_ITEM", new Dictionary<string, object> { { "ItemId", crateItemId } }, (ok, data) => callback(ok));
+        Send("CLAIM_ITEM", new Dictionary<string, object> { { "ItemId", crateItemId } }, (ok, data) =>
+        {
+            if (ok) ShowRewards(data, UIController.Instance.ItemAcquiredView.ShowChestRewards);
+            callback(ok);
+        });
 
     /// <summary>Fits a part on a vehicle at a cell; EquipSide.None takes it off.</summary>
     public void UpdAttachment(int playerPartId, int vehiclePartId, EquipSide side, GridAxis grid) =>

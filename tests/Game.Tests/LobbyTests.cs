@@ -22,10 +22,10 @@ namespace Game.Tests
             return UIController.Instance;
         }
 
-        static GameObject At(string path) => Commands.Find(path);
-        static string Text(string path) => At(path).GetComponent<Text>().text;
+        internal static GameObject At(string path) => Commands.Find(path);
+        internal static string Text(string path) => At(path).GetComponent<Text>().text;
         static string Sprite(string path) => At(path).GetComponent<Image>().sprite?.name;
-        static bool Shown(string panel) => uGUIManager.instance.FindPanelInst(panel).panelState == PanelState.Show;
+        internal static bool Shown(string panel) => uGUIManager.instance.FindPanelInst(panel).panelState == PanelState.Show;
 
         static void Escape()
         {
@@ -36,7 +36,7 @@ namespace Game.Tests
         static RewardData Reward(int id, int amount = 1, int partId = 0) => new RewardData { Id = id, Amount = amount, PartId = partId };
 
         /// <summary>The texts of the active objects under a path, in order.</summary>
-        static string[] Texts(string path) =>
+        internal static string[] Texts(string path) =>
             At(path).GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
 
         [Fact]
@@ -59,11 +59,9 @@ namespace Game.Tests
             Escape();
             Assert.True(Shown("Modal"));
 
-            // The other order, with the tutorial done: the news opens once.
-            UIController ui = Lobby();
+            // With the tutorial done, the news opens once the crafting screen (its Start) and the lobby mech are ready.
             GameMain.Instance.IsShowNews = true;
-            Assert.True(At("Canvas/Splash").activeSelf);
-            ui.CraftReady();
+            UIController ui = Lobby();
             Assert.False(At("Canvas/Splash").activeSelf);
             Assert.True(Shown("News"));
             ui.ModalView.ShowModal("hello", null);
