@@ -103,7 +103,7 @@ namespace Example
             BuildHangar(canvas);
             // The places of the crafting screen and the vehicle storage, whose screens are not in this scene yet.
             Layer(UIController.CraftScreen.ScreenTag, "Craft", canvas);
-            Layer(UIController.VehicleStorageScreen.ScreenTag, "VehicleStorage", canvas);
+            BuildVehicleStorage(canvas);
             Panel("PlayerProfile", Layer(UIController.ProfileScreen.ScreenTag, "ProfileLayer", canvas), typeof(PlayerProfileView));
             Panel("Leaderboard", Layer(UIController.Leaderboard.ScreenTag, "LeaderboardLayer", canvas), typeof(LeaderboardView));
             BuildLeagueStructure(canvas, canvas.Find("Lobby/League").GetComponent<Button>());
@@ -180,31 +180,6 @@ namespace Example
             ready.SetActive(false);
             Set(bar.GunCapControl, "readyMark", ready);
             bar.GunCapControl.gameObject.SetActive(false);
-        }
-
-        /// <summary>The hangar's panels: the parts layout with the four sides' grids, the inventory, the bars and details.</summary>
-        static void BuildHangar(Transform canvas)
-        {
-            var hangar = Tagged<HangarScreen>(UIController.HangarScreenTag.ScreenTag, "Hangar", canvas);
-            hangar.PartsLayoutManager = Panel("PartsLayout", hangar.transform, typeof(PartsLayoutManager)).GetComponent<PartsLayoutManager>();
-            Set(hangar.PartsLayoutManager, "equippedAttachmentCanvasGroup", hangar.PartsLayoutManager.gameObject.AddComponent<CanvasGroup>());
-            var grids = Ui<EquippableGridControl>("Grids", hangar.PartsLayoutManager.transform);
-            Set(hangar.PartsLayoutManager, "gridControl", grids);
-            foreach (EquipSide side in new[] { EquipSide.Front, EquipSide.Back, EquipSide.Left, EquipSide.Right })
-            {
-                var grid = Ui<EquippableGrids>(side.ToString(), grids.transform);
-                Set(grid, "side", side);
-                Set(grid, "gridPrefab", EngineHost.GetAsset<GameObject>("GridCell"));
-                Set(grid, "gridParent", Ui("Cells", grid.transform).transform);
-                Set(grid, "sideTag", Ui("SideTag", grid.transform, typeof(Image)).transform);
-                Set(grids, side.ToString().ToLower(), grid);
-            }
-            hangar.InventoryManager = Panel("Inventory", hangar.transform, typeof(InventoryManager)).GetComponent<InventoryManager>();
-            hangar.ItemDetailPanel = Panel("ItemDetail", hangar.transform, typeof(ItemDetailPanel)).GetComponent<ItemDetailPanel>();
-            hangar.BottomBarController = Panel("BottomBar", hangar.transform, typeof(BottomBarController)).GetComponent<BottomBarController>();
-            hangar.MaterialDetailPanel = Panel("MaterialDetail", hangar.transform, typeof(MaterialDetailPanel)).GetComponent<MaterialDetailPanel>();
-            hangar.VehicleDetailPanel = Panel("VehicleDetail", hangar.transform, typeof(VehicleDetailPanel)).GetComponent<VehicleDetailPanel>();
-            hangar.UpgradeVehicleView = Panel("UpgradeVehicle", hangar.transform, typeof(UpgradeVehicleView)).GetComponent<UpgradeVehicleView>();
         }
 
         /// <summary>The league table, opened by the lobby's league button.</summary>

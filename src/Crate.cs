@@ -7,4 +7,15 @@ public class Crate : Item
     public CrateReward[] Rewards;
     public IconType SpriteType;
     public string SpriteName;
+
+    /// <summary>The crate's picture: a part's or a vehicle's sprite named SpriteName, else the material icon of its ID.</summary>
+    public UnityEngine.Sprite GetSprite()
+    {
+        switch (SpriteType)
+        {
+            case IconType.Attachment: return UIController.Instance.GetWeaponAtlasSprite(SpriteName);
+            case IconType.Vehicle: return UIController.Instance.GetVehicleSprite(SpriteName);
+            default: return UIController.Instance.GetMaterialsIcon(ID.ToString());
+        }
+    }
 }

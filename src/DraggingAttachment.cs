@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Vector3 = UnityEngine.Vector3;
+using Color = UnityEngine.Color;
 
 /// <summary>
 /// Equipped-part view on the hangar grid; it is dragged to equip or unequip a part, and for
@@ -368,7 +369,7 @@ public class DraggingAttachment : DraggableAttachment {
         }
 
         for (int i = 0; i < gridList.Count; i++) {
-            if (state == DragState.None) {
+            if (state == DragState.Equipped) {
                 gridList[i].color = blackColor;
             } else if (state == DragState.Dragging) {
                 gridList[i].color = greenColor;

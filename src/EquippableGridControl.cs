@@ -9,11 +9,12 @@ public class EquippableGridControl : MonoBehaviour
     [SerializeField] private EquippableGrids left;
     [SerializeField] private EquippableGrids right;
 
+    /// <summary>Shown first: the grids find their parts only when active.</summary>
     public void SetupGrid(PlayerMech mech)
     {
+        gameObject.SetActive(true);
         foreach (var side in mech.Vehicle.EquippableGrids)
             GetEquippableGrid(side.Key).Setup(side.Value);
-        gameObject.SetActive(true);
     }
 
     public void Close()

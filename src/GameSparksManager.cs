@@ -89,6 +89,11 @@ public class GameSparksManager
     public void SellVehicle(int vehicleId, int vehiclePartId, Action<bool, RewardData[]> callback) =>
         Send("SELL_VEHICLE", new Dictionary<string, object> { { "VehicleId", vehicleId }, { "VehiclePartId", vehiclePartId } }, (ok, data) => callback(ok, Rewards(data)));
 
+    /// <summary>Chooses the vehicle for a battle slot; it becomes the vehicle the lobby and the hangar show.</summary>
     public void SetHangarSlot(int vehiclePartId, int battleIndex, Action<bool> callback) =>
-        Send("SET_HANGAR_SLOT", new Dictionary<string, object> { { "VehiclePartId", vehiclePartId }, { "BattleIndex", battleIndex } }, (ok, data) => callback(ok));
+        Send("SET_HANGAR_SLOT", new Dictionary<string, object> { { "VehiclePartId", vehiclePartId }, { "BattleIndex", battleIndex } }, (ok, data) =>
+        {
+            if (ok) UIController.Instance.VehicleId = vehiclePartId;
+            callback(ok);
+        });
 }

@@ -4,6 +4,7 @@ using static TurboSquad.Constants;
 using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.UI;
+using Color = UnityEngine.Color;
 
 /// <summary>
 /// Scroll-list cell for a material or crate; it shows the amount and rarity and opens the detail

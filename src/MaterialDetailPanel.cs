@@ -1,5 +1,24 @@
 using UnityEngine;
+using UnityEngine.UI;
 
+/// <summary>The detail of an item in the inventory: its icon, name and amount; closing it shows the parts layout again.</summary>
 public class MaterialDetailPanel : MonoBehaviour
 {
+    [SerializeField] private Image icon;
+    [SerializeField] private Text nameText;
+    [SerializeField] private Text amountText;
+
+    public void Init(Item item)
+    {
+        icon.sprite = item is Crate crate ? crate.GetSprite() : UIController.Instance.GetMaterialsIcon(item.ID.ToString());
+        nameText.text = item.Name;
+        amountText.text = string.Format(TurboSquad.Constants.StringFormat.AmountFormat, item.Amount);
+    }
+
+    /// <summary>The close button.</summary>
+    public void Close()
+    {
+        uGUIPanelManager.uGUIManager.SetPanelState(gameObject.name, uGUIPanelManager.PanelState.Hide, true);
+        uGUIPanelManager.uGUIManager.SetPanelState(UIController.Instance.HangarScreen.PartsLayoutManager.gameObject.name, uGUIPanelManager.PanelState.Show, true);
+    }
 }

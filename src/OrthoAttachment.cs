@@ -11,5 +11,7 @@ public class OrthoAttachment : MonoBehaviour
     {
         image.sprite = ortho;
         ((RectTransform)image.transform).sizeDelta = new Vector2((maxX - startX + 1) * unit, (maxY - startY + 1) * unit);
+        // Centred on the cells, from the one it is placed at.
+        image.transform.localPosition = new Vector3((maxX + startX) * unit / 2, (maxY + startY) * unit / 2);
     }
 }

@@ -12,6 +12,23 @@ public class VehicleStorageList : MonoBehaviour
 
     private readonly List<VehicleItemCard> cards = new List<VehicleItemCard>();
 
+    void Awake()
+    {
+        storageDetail.SellCompletedEvent += ShowStorage;
+    }
+
+    /// <summary>The shop tab.</summary>
+    public void ShowShop()
+    {
+        Init(VehicleStorage.VehicleListType.Shop, null);
+    }
+
+    /// <summary>The storage tab; the list is listed again after a sale.</summary>
+    public void ShowStorage()
+    {
+        Init(VehicleStorage.VehicleListType.Storage, null);
+    }
+
     public void Init(VehicleStorage.VehicleListType type, Action onDone)
     {
         Clear();
@@ -37,6 +54,7 @@ public class VehicleStorageList : MonoBehaviour
         foreach (VehicleItemCard card in cards)
             Destroy(card.gameObject);
         cards.Clear();
+        storageDetail.ClearDetail();
     }
 
     /// <summary>The card at that place in the list, or null.</summary>
@@ -63,6 +81,8 @@ public class VehicleStorageList : MonoBehaviour
     {
         if (cards.Count > 0)
             SelectItemCard(cards[0]);
+        else
+            storageDetail.SetDetail(null);
         onDone?.Invoke();
     }
 }

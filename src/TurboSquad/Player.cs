@@ -22,6 +22,7 @@ namespace TurboSquad
         public List<EquippableAttachment> InventoryParts = new List<EquippableAttachment>();
         public List<Item> Items = new List<Item>();
         public Dictionary<int, PlayerMech> Mechs = new Dictionary<int, PlayerMech>();
+        public PlayerUpgrade PlayerUpgrade = new PlayerUpgrade();
 
         /// <summary>The player's part of that PlayerPartId, or null.</summary>
         public EquippableAttachment GetAttachment(int playerPartId) =>

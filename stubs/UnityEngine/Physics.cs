@@ -163,11 +163,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A 2D box used by UI hit tests; it takes no part in 3D queries.</summary>
-    public class BoxCollider2D : Component
+    /// <summary>A 2D shape used by UI hit tests (Physics2D); it takes no part in 3D queries.</summary>
+    public abstract class Collider2D : Component
     {
-        public Vector2 size = Vector2.one;
-        public Vector2 offset;
         [SerializeField] bool m_Enabled = true;
 
         public bool enabled
@@ -176,8 +174,45 @@ namespace UnityEngine
             set => m_Enabled = value;
         }
 
-        /// <summary>Whether a world point lies in the box (on the object's plane).</summary>
-        public bool OverlapPoint(Vector2 point)
+        internal override bool IsEnabledFlag => m_Enabled;
+
+        /// <summary>Whether a world point lies in the shape (on the object's plane).</summary>
+        public abstract bool OverlapPoint(Vector2 point);
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public static class Physics2D
+    {
+        /// <summary>
+        /// The first enabled 2D collider on an active object that holds the origin. The UI casts with a zero
+        /// direction (what lies under the pointer), which is the only cast this stand-in makes: the direction is not used.
+        /// </summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        {
+            foreach (GameObject go in EngineHost.AllSceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (c is Collider2D col && col.enabled && !col.isDestroyed && col.OverlapPoint(origin))
+                        return new RaycastHit2D { collider = col, point = origin };
+            }
+            return default;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        public Vector2 offset;
+
+        public override bool OverlapPoint(Vector2 point)
         {
             Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
             return Math.Abs(local.x - offset.x) <= size.x / 2 && Math.Abs(local.y - offset.y) <= size.y / 2;

@@ -6,13 +6,20 @@ namespace Mech.Data
     {
         public static MechStatCalculator Instance { get; set; }
 
-        /// <summary>The armour of the plain armour parts (guns and mods add theirs to the vehicle instead).</summary>
+        /// <summary>
+        /// The armour of all the fitted parts with their neighbours' bonuses: in battle the guns' and mods' armour
+        /// adds to the vehicle and the plain armour parts' makes its shield.
+        /// </summary>
         public float GetMechAttachmentArmor(PlayerMech mech)
         {
+            mech.CalculateFullMapGrids();
             float armor = 0;
-            foreach (List<EquippableAttachment> parts in mech.EquippedAttachments.Values)
-                foreach (EquippableAttachment part in parts)
-                    if (!(part is WeaponAttachment) && !(part is AttachmentEnhancer)) armor += part.EnhancedProperty.MaxArmor.FinalValue;
+            foreach (KeyValuePair<EquipSide, List<EquippableAttachment>> side in mech.EquippedAttachments)
+            {
+                mech.CalculateEnhancements(side.Key);
+                foreach (EquippableAttachment part in side.Value)
+                    armor += part.EnhancedProperty.MaxArmor.FinalValue;
+            }
             return armor;
         }
 

@@ -58,6 +58,36 @@ namespace Mech.Data
             }
         }
 
+        /// <summary>
+        /// The cells of a side where the part fits (its whole footprint on existing cells no other part covers), and
+        /// the side's cells as a drop would show them: those cells PendingToUse, the covered ones Using.
+        /// </summary>
+        public PotentialEquippableGrids GetPotentialEquippableGrids(EquipSide side, EquippableAttachment part)
+        {
+            CalculateFullMapGrids();
+            GridState[,] cells = Vehicle.EquippableGrids[side];
+            EquippableAttachment[,] map = fullMap[side];
+            var result = new PotentialEquippableGrids { EquippableGrids = new List<GridAxis>(), PreviewGrids = (GridState[,])cells.Clone() };
+            for (int x = 0; x < cells.GetLength(0); x++)
+            {
+                for (int y = 0; y < cells.GetLength(1); y++)
+                {
+                    if (map[x, y] != null && map[x, y] != part) result.PreviewGrids[x, y] = GridState.Using;
+                    bool fits = true;
+                    foreach (GridAxis cell in part.Grids)
+                    {
+                        int cx = x + cell.X, cy = y + cell.Y;
+                        fits &= cx >= 0 && cy >= 0 && cx < map.GetLength(0) && cy < map.GetLength(1)
+                            && cells[cx, cy] != GridState.NotExist && (map[cx, cy] == null || map[cx, cy] == part);
+                    }
+                    if (!fits) continue;
+                    result.EquippableGrids.Add(new GridAxis(x, y));
+                    result.PreviewGrids[x, y] = GridState.PendingToUse;
+                }
+            }
+            return result;
+        }
+
         static EnhancedValue Apply(AttachmentEnhancer enhancer, EquippableAttachment target)
         {
             var value = new EnhancedValue();
