@@ -90,6 +90,7 @@ namespace Example
             // The crate view: its reward tiles and their detail, and the opening panel beside it.
             Transform material = canvas.Find("Hangar/MaterialDetail");
             var crate = Hidden(Ui("CrateDetail", material, typeof(CrateDetail))).GetComponent<CrateDetail>();
+            Set(material.GetComponent<MaterialDetailPanel>(), "crateDetail", crate);
             var rewards = Ui<ScrollRect>("Rewards", crate.transform);
             Set(crate, "scroll", rewards);
             Set(crate, "root", Ui("Content", rewards.transform).transform);

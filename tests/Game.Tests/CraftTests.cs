@@ -149,12 +149,11 @@ namespace Game.Tests
         public void ACrateShowsItsRewardsAndOpensWithEnoughItems()
         {
             UIController ui = Lobby();
+            // The crate's cell in the hangar's inventory opens its view in the material detail.
             ui.OpenScreen(ui.HangarScreen);
-            uGUIManager.instance.SetPanelStateInst("MaterialDetail", PanelState.Show, true);
+            Click("Canvas/Hangar/Inventory/ItemsTab");
+            Commands.Click(At("Canvas/Hangar/Inventory/Cells").GetComponentsInChildren<InventoryItem>()[3].gameObject);
             const string view = "Canvas/Hangar/MaterialDetail/";
-            var crate = (Crate)GameMain.Instance.Player.Items.Single(i => i.ID == 41001);
-            At(view + "CrateDetail").GetComponent<CrateDetail>().Init(crate, "41001");
-            Frames(1);
 
             // Currency, part, part, vehicle, item: the icon by id range, the grid only for parts.
             CrateItem[] tiles = At(view + "CrateDetail/Rewards/Content").GetComponentsInChildren<CrateItem>();
