@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using DraraVan;
+using Mech.Data;
 using Newtonsoft.Json.Linq;
 using TurboSquad;
 using UnityEngine;
@@ -24,9 +27,20 @@ namespace Example
             Set(login.GetComponent<LoginControl>(), "gameSparksFunction", login.GetComponent<GameSparksFunction>());
             GameObject canvas = Ui("Canvas", null);
             Ui("LoadingMessage", canvas.transform, typeof(Text)).tag = "LoadingMessage";
+            AddLoginBattleParts();
         }
 
-        /// <summary>Placeholder models: a part has a hit-point marker and a collider; a vehicle has its mounts.</summary>
+        /// <summary>The gun class of each weapon type of the data.</summary>
+        static readonly Dictionary<string, Type> Guns = new Dictionary<string, Type>
+        {
+            ["Rifle"] = typeof(Rifle), ["Sniper"] = typeof(Sniper), ["Shotgun"] = typeof(Shotgun), ["MachineGun"] = typeof(MachineGun),
+            ["Missile"] = typeof(MissileLauncher), ["Jericho"] = typeof(JerichoMissileLauncher), ["Frag"] = typeof(FragLauncher)
+        };
+
+        /// <summary>
+        /// Placeholder models: a part has a hit-point marker and a collider, a weapon its gun and muzzle; a vehicle has
+        /// its mounts and size.
+        /// </summary>
         static void RegisterModels()
         {
             foreach (JProperty part in Data(Constants.Asset.AttachmentDataFolder).Properties())
@@ -39,6 +53,11 @@ namespace Example
                     var marker = Add("HUD", root.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
                     marker.sharedMaterial = new Material("HitPointMarker");
                     Set(root.AddComponent<AttachmentHitpointHUD>(), "HUD", new Renderer[] { marker });
+                    if (part.Value["WeaponType"] == null) return;
+                    var gun = (Firearm)root.AddComponent(Guns[(string)part.Value["WeaponType"]]);
+                    gun.Name = model;
+                    gun.DesignSpec = new GunSpec();
+                    Set(gun, "muzzle", Add("Muzzle", root.transform, typeof(Muzzle)).transform);
                 });
             }
             foreach (JProperty vehicle in Data(Constants.Asset.VehicleFolder).Properties())
@@ -55,6 +74,7 @@ namespace Example
                     arms.Left = Add("Left", arms.ArmsRoot).transform;
                     arms.Right = Add("Right", arms.ArmsRoot).transform;
                     arms.AudioListener = Add("AudioListener", arms.Spine).transform;
+                    root.AddComponent<VehicleDefinition>().Size = new Vector3(6, 8, 6);
                 });
             }
         }

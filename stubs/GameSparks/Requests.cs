@@ -32,6 +32,11 @@ namespace GameSparks.Api.Requests
         }
     }
 
+    public class AccountDetailsRequest : GSTypedRequest<AccountDetailsResponse>
+    {
+        protected override string Key => "AccountDetailsRequest";
+    }
+
     public class LogEventRequest : GSTypedRequest<LogEventResponse>
     {
         string eventKey = "";

@@ -33,6 +33,19 @@ namespace GameSparks.Api.Responses
         }
     }
 
+    public class AccountDetailsResponse : GSTypedResponse
+    {
+        public string UserId { get; private set; }
+        public string DisplayName { get; private set; }
+
+        internal override void Read(JObject answer)
+        {
+            base.Read(answer);
+            UserId = (string)answer["userId"];
+            DisplayName = (string)answer["displayName"];
+        }
+    }
+
     public class LogEventResponse : GSTypedResponse
     {
     }

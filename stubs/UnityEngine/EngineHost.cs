@@ -374,12 +374,12 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Plays frames of deltaTime until seconds have passed.</summary>
+        /// <summary>Plays frames of deltaTime until seconds have passed (real seconds: a paused game goes on playing frames).</summary>
         public static void Run(float seconds, float deltaTime = 0.1f)
         {
-            float end = Time.time + seconds - deltaTime * 0.01f;
+            float end = Time.unscaledTime + seconds - deltaTime * 0.01f;
             do Step(deltaTime);
-            while (Time.time < end);
+            while (Time.unscaledTime < end);
         }
 
         static List<MonoBehaviour> Behaviours()

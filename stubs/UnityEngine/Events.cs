@@ -14,6 +14,9 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        /// <summary>The int the call passes, when the listener takes one.</summary>
+        public bool hasIntArgument;
+        public int intArgument;
     }
 
     [Serializable]
@@ -31,11 +34,19 @@ namespace UnityEngine.Events
         List<UnityAction> Listeners => listeners ??= new List<UnityAction>();
 
         /// <summary>A listener as a scene file holds it: a public method of an object, kept (and remapped) when cloned.</summary>
-        public void AddPersistentListener(UnityAction call)
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call, new PersistentCall());
+
+        /// <summary>A persistent listener that gets an int fixed in the scene file (the editor's int mode).</summary>
+        public void AddPersistentListener(UnityAction<int> call, int argument) =>
+            AddPersistent(call, new PersistentCall { hasIntArgument = true, intArgument = argument });
+
+        void AddPersistent(Delegate call, PersistentCall persistent)
         {
             if (!(call.Target is Object target))
                 throw new ArgumentException("A persistent listener must be a method of an engine object.");
-            persistentCalls.Add(new PersistentCall { target = target, methodName = call.Method.Name });
+            persistent.target = target;
+            persistent.methodName = call.Method.Name;
+            persistentCalls.Add(persistent);
         }
 
         public int GetPersistentEventCount() => persistentCalls.Count;
@@ -47,8 +58,8 @@ namespace UnityEngine.Events
             {
                 if (p.target == null) continue;
                 MethodInfo m = p.target.GetType().GetMethod(p.methodName,
-                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                m?.Invoke(p.target, null);
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, p.hasIntArgument ? new[] { typeof(int) } : Type.EmptyTypes, null);
+                m?.Invoke(p.target, p.hasIntArgument ? new object[] { p.intArgument } : null);
             }
             foreach (UnityAction a in Listeners.ToArray()) a();
         }

@@ -18,12 +18,21 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Folder);
             EngineHost.EchoLog = false;
             EngineHost.Reset();
+            LeavePhoton();
             Scenes.Register();
+        }
+
+        /// <summary>Photon's state outlives the engine's: the room is left and the player's properties cleared.</summary>
+        static void LeavePhoton()
+        {
+            PhotonNetwork.LeaveRoom();
+            PhotonNetwork.player.CustomProperties.Clear();
         }
 
         public virtual void Dispose()
         {
             EngineHost.Reset();
+            LeavePhoton();
             if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         }
 

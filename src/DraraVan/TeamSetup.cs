@@ -1,0 +1,8 @@
+namespace DraraVan
+{
+    public class TeamSetup
+    {
+        public int Team;
+        public int SpawnPointIndex;
+    }
+}
