@@ -79,7 +79,8 @@ namespace Example
             Set(ui, "vehicleStorageAtlas", Atlas("VehicleStorage", vehicles.Select(v => "Vehicle_" + v.Value["Id"]).ToArray()));
             Set(ui, "LeagueAtlas", Atlas("Leagues", "League1", "League2", "League3"));
 
-            // The 3D preview roots and the backdrops behind the screens.
+            // The camera, the 3D preview roots and the backdrops behind the screens.
+            Add("Main Camera", null, typeof(Camera)).tag = "MainCamera";
             foreach ((string tag, string root) in new[] { ("LobbyMechPreview", "MechRoot"), ("HangarMechPreview", "MechRoot"),
                 ("ProfileMechPreview", "VehicleRoot"), ("CraftAttachmentPreview", "AttachmentRoot"), ("VehicleStoragePreview", "MechRoot") })
             {
@@ -154,8 +155,10 @@ namespace Example
         {
             var lobby = Tagged<LobbyManager>(UIController.LobbyScreen.ScreenTag, "Lobby", canvas);
             lobby.gameObject.AddComponent<uGUIManagedPanel>();
-            // The battle button: matchmaking (MatchmakingUIControl.SearchMatch) is not in this scene yet.
-            Set(lobby, "battleBtn", Ui<Button>("Battle", lobby.transform));
+            // The battle button starts the search on the lobby's matchmaking panel.
+            var battle = Ui<Button>("Battle", lobby.transform);
+            Set(lobby, "battleBtn", battle);
+            battle.onClick.AddPersistentListener(AddMatchmakingUi(lobby.transform).SearchMatch);
             Set(lobby, "menuBtns", new[] { Ui<Button>("TokenStore", lobby.transform) });
             Set(lobby, "equipBtns", new[] { Ui<Button>("TokenStoreEquip", lobby.transform) });
             Ui<Button>("League", lobby.transform);

@@ -39,10 +39,10 @@ public class LobbyManager : ScreenBase
         uGUIManager.instance.SetPanelStateInst(gameObject.name, PanelState.Hide, true);
     }
 
-    /// <summary>A battle needs a vehicle.</summary>
+    /// <summary>A battle needs a vehicle, and no search under way (the search is in the room).</summary>
     public void CheckBattleBtn()
     {
-        battleBtn.interactable = GameMain.Instance.Player.Mechs.Count > 0;
+        battleBtn.interactable = GameMain.Instance.Player.Mechs.Count > 0 && !PhotonNetwork.inRoom;
     }
 
     public Button GetMenuBtn(LobbyPopup.Type type)
