@@ -104,9 +104,11 @@ namespace Example
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
+            string name = parts[0];
+            int n = Nth(ref name);
             foreach (GameObject root in EngineHost.Roots())
             {
-                if (root.name != parts[0]) continue;
+                if (root.name != name || (name != parts[0] && --n > 0)) continue;
                 Transform t = root.transform;
                 for (int i = 1; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
                 if (t != null) return t.gameObject;
@@ -117,12 +119,19 @@ namespace Example
         /// <summary>The first child of that name; "NAME#N" is the Nth child of that name (list entries share one).</summary>
         static Transform Child(Transform parent, string name)
         {
-            int hash = name.LastIndexOf('#'), n;
-            if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out n)) n = 1;
-            else name = name.Substring(0, hash);
+            int n = Nth(ref name);
             for (int i = 0; i < parent.childCount; i++)
                 if (parent.GetChild(i).name == name && --n == 0) return parent.GetChild(i);
             return null;
+        }
+
+        /// <summary>N of "NAME#N" (the name loses its "#N"), else 1.</summary>
+        static int Nth(ref string name)
+        {
+            int hash = name.LastIndexOf('#'), n;
+            if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out n)) return 1;
+            name = name.Substring(0, hash);
+            return n;
         }
 
         static PointerEventData Pointer(GameObject target)
@@ -173,8 +182,8 @@ namespace Example
 
         /// <summary>
         /// Calls a public method of a component on the object, as a scene button's listener would: a number, text or
-        /// enum argument is converted, a component argument is the one on the object at that path, any other is JSON;
-        /// a params array may be left out.
+        /// enum argument is converted, a component argument is the one on the object at that path (an object argument
+        /// that object), any other is JSON; a params array may be left out.
         /// </summary>
         public static object Call(GameObject target, string componentMethod, string[] args)
         {
@@ -195,6 +204,8 @@ namespace Example
                     values[i] = Enum.Parse(t, args[i]);
                 else if (typeof(Component).IsAssignableFrom(t))
                     values[i] = Find(args[i]).GetComponent(t) ?? throw new ArgumentException(args[i] + " has no " + t.Name);
+                else if (t == typeof(GameObject))
+                    values[i] = Find(args[i]);
                 else if (t.IsPrimitive || t == typeof(string))
                     values[i] = Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
                 else

@@ -48,7 +48,8 @@ namespace Example
             EngineHost.CreatePrefab("Exobot", root =>
             {
                 foreach (var type in new[] { typeof(PhotonView), typeof(MechInfo), typeof(SpaceEntityStatus), typeof(Targetable), typeof(CombatDamageHandler),
-                    typeof(PhotonRPCAdapter), typeof(Rigidbody), typeof(PhotonAnimatorView), typeof(RimColorFXControl) })
+                    typeof(PhotonRPCAdapter), typeof(Rigidbody), typeof(PhotonAnimatorView), typeof(RimColorFXControl), typeof(AITargetHatredControl),
+                    typeof(MovePositionHistory) })
                     root.AddComponent(type);
                 root.AddComponent<NavMeshAgent>().enabled = false;
                 root.AddComponent<BehaviorTree>().enabled = false;
@@ -142,6 +143,7 @@ namespace Example
             Ui("SkillIcon", skill.transform, typeof(Image));
             skill.SetActive(false);
             Ui("FireAllButton", buttons, typeof(Image), typeof(Button));
+            AddDamageTexts(canvas);
 
             var weapons = Ui("Weapons", canvas, typeof(WeaponTypeGenerator)).GetComponent<WeaponTypeGenerator>();
             GameObject weapon = Ui("Weapon", weapons.transform, typeof(WeaponStatusHandler), typeof(Animator));

@@ -53,6 +53,7 @@ namespace Example
                     var marker = Add("HUD", root.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
                     marker.sharedMaterial = new Material("HitPointMarker");
                     Set(root.AddComponent<AttachmentHitpointHUD>(), "HUD", new Renderer[] { marker });
+                    if (model == ShieldedPart) AddShield(root);
                     if (part.Value["WeaponType"] == null) return;
                     var gun = (Firearm)root.AddComponent(Guns[(string)part.Value["WeaponType"]]);
                     gun.Name = model;
@@ -75,6 +76,7 @@ namespace Example
                     arms.Right = Add("Right", arms.ArmsRoot).transform;
                     arms.AudioListener = Add("AudioListener", arms.Spine).transform;
                     root.AddComponent<VehicleDefinition>().Size = new Vector3(6, 8, 6);
+                    AddHull(root, root.GetComponent<VehicleDefinition>().Size);
                 });
             }
         }

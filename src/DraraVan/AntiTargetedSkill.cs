@@ -1,6 +1,6 @@
 namespace DraraVan
 {
-    /// <summary>A skill that keeps the mech from being targeted while IsUsing (the skill itself is issue 10's).</summary>
+    /// <summary>The base of skills that keep the mech from being targeted while IsUsing (no vehicle of the data has one).</summary>
     public abstract class AntiTargetedSkill : MechSkill
     {
     }

@@ -11,7 +11,8 @@ namespace DraraVan
 {
     /// <summary>
     /// On the Exobot root: builds the mech it was instantiated for (instantiation data: mech index, team, spawn index,
-    /// pilot id, is AI) on every client, and enters it in the battle. Definition is set last, when the mech is ready.
+    /// pilot id, is AI) on every client, and enters it in the battle. Definition is set last, when the mech is ready; its
+    /// positions are recorded from then on.
     /// </summary>
     public class ExobotCustomizationControl : MonoBehaviour
     {
@@ -86,6 +87,7 @@ namespace DraraVan
 
             mechInfo.Definition = body.GetComponent<VehicleDefinition>();
             gunControl.ArmsRoot = armsSetup.ArmsRoot;
+            GetComponent<MovePositionHistory>().StartRecord();
         }
     }
 }

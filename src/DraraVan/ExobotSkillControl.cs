@@ -75,6 +75,9 @@ namespace DraraVan
                 UICastButton = GameObject.FindWithTag("Main UI").transform.Find("Canvas/LowerRightButtons/SkillButton").gameObject;
                 castButton = UICastButton.GetComponent<Button>();
                 buttonAnimator = UICastButton.GetComponent<Animator>();
+                // The button is the HUD's: it casts for the player's current mech only.
+                castButton.onClick.RemoveAllListeners();
+                castButton.onClick.AddListener(CastSkill);
             }
             castButton.interactable = true;
 

@@ -1,9 +1,27 @@
 using UnityEngine;
+using UnityEngine.AI;
 
 namespace DraraVan
 {
-    /// <summary>The AI's extra control on an NPC root, enabled only on the master (its behaviour is issue 10's).</summary>
+    /// <summary>
+    /// On an NPC root, run beside the behaviour tree (on the master only): the vehicle's thrusters burn with the agent's
+    /// speed.
+    /// </summary>
     public class ExtraAIControl : MonoBehaviour
     {
+        private NavMeshAgent agent;
+        private ThrusterParticleControl thrusters;
+
+        private void OnEnable()
+        {
+            agent = GetComponent<NavMeshAgent>();
+            thrusters = GetComponentInChildren<ThrusterParticleControl>();
+        }
+
+        private void Update()
+        {
+            float power = agent.velocity.magnitude / agent.speed;
+            thrusters.SetTrusterPower(power, power);
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's (Unity's) physics: box colliders, raycasts and sphere casts against them, layers,
-// and rigid bodies that move by their velocity.
+// and rigid bodies that move by their velocity, fall, and slide to a stop on the ground.
 using System;
 using System.Collections.Generic;
 using UnityEngine.AI;
@@ -328,6 +328,7 @@ namespace UnityEngine
             if (body.useGravity) body.velocity += gravity * dt;
             Vector3 move = body.velocity * dt;
             Vector3 from = body.transform.position;
+            bool grounded = false;
             if (move.y < 0)
             {
                 Vector3 start = from + Vector3.up * 0.01f;
@@ -338,10 +339,17 @@ namespace UnityEngine
                     {
                         move.y = hit.point.y - from.y;
                         body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+                        grounded = true;
                     }
                 }
             }
             body.transform.position = from + move;
+            if (grounded)
+            {
+                // The ground's friction (the default material's 0.6) slows a body sliding on it to a stop.
+                Vector3 slide = new Vector3(body.velocity.x, 0, body.velocity.z);
+                body.velocity = slide.normalized * Math.Max(0, slide.magnitude + 0.6f * gravity.y * dt);
+            }
         }
     }
 }

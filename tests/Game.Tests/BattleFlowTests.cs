@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     public class BattleFlowTests : GameTest
     {
-        const string Pilot = "pilot-0001";
+        internal const string Pilot = "pilot-0001";
 
         /// <summary>Signs in, opens the matchmaking panel and presses search, as the lobby's battle button does.</summary>
         static MatchmakingUIControl Search()
@@ -24,7 +24,7 @@ namespace Game.Tests
         }
 
         /// <summary>Searches until the match is found and the battle has started.</summary>
-        static void EnterBattle()
+        internal static void EnterBattle()
         {
             Search();
             for (int i = 0; i < 400 && EngineHost.ActiveScene.name != Scenes.Battle; i++)
@@ -41,7 +41,7 @@ namespace Game.Tests
             return MechSpawnControl.Instance.CurrentPlayerMech;
         }
 
-        static GameObject AIAt(int team, int spawnPoint) => AIControlCenter.Instance.GeneratedAIEntities[AIControlCenter.Instance.AIPilots.Values
+        internal static GameObject AIAt(int team, int spawnPoint) => AIControlCenter.Instance.GeneratedAIEntities[AIControlCenter.Instance.AIPilots.Values
             .Single(p => p.TeamSetup.Team == team && p.TeamSetup.SpawnPointIndex == spawnPoint).PilotId];
 
         [Fact]

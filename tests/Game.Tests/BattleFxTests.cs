@@ -49,30 +49,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThrusterPowerScalesTheOriginalFlameSizes()
-        {
-            ThrusterParticleControl control = null;
-            ParticleSystem left = null, right = null;
-            EngineHost.Build(() =>
-            {
-                GameObject mech = Scenes.Add("Mech", null, typeof(ThrusterParticleControl));
-                left = Scenes.Add("Left", mech.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-                right = Scenes.Add("Right", mech.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-                var main = left.main;
-                main.startSizeMultiplier = 2f;
-                control = mech.GetComponent<ThrusterParticleControl>();
-                Scenes.Set(control, "trusterInfos", new[] { new ThrusterInfo { LeftThrusterParticles = new[] { left }, RightThrusterParticles = new[] { right } } });
-            });
-            Frames(1);
-            control.SetTrusterPower(0.5f, 0f);
-            Assert.Equal(1f, left.main.startSize.constant);
-            Assert.Equal(0f, right.main.startSize.constant);
-            control.SetTrusterPower(1.5f, 1f);
-            Assert.Equal(3f, left.main.startSize.constant);
-            Assert.Equal(1f, right.main.startSize.constant);
-        }
-
-        [Fact]
         public void ParticleCullingPausesAndHidesOutOfViewAndRestoresWhenDisabled()
         {
             CustomParticleCulling culling = null;

@@ -4,7 +4,10 @@ using UnityEngine;
 
 namespace UI.Battle.Presenters
 {
-    /// <summary>Shows a part's hit points on its marker; only the main player's parts keep a HUD.</summary>
+    /// <summary>
+    /// Shows a part's hit points on its marker (only the main player's parts keep a HUD); a part at zero is destroyed:
+    /// its gun stops for good and it can no longer be targeted.
+    /// </summary>
     public class AttachmentHitPointPresenter : MonoBehaviour
     {
         public class Parameters
@@ -33,6 +36,14 @@ namespace UI.Battle.Presenters
         {
             if (Paramters.HUD != null)
                 Paramters.HUD.SetHUDColor((float)hitPoint / status.MaxHitPoint);
+
+            if (hitPoint > 0)
+                return;
+
+            Firearm gun = GetComponent<Firearm>();
+            if (gun != null)
+                gun.GunState = WeaponState.Destroyed;
+            GetComponent<Targetable>().IsActive = false;
         }
     }
 }
