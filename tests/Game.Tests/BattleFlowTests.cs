@@ -126,8 +126,9 @@ namespace Game.Tests
             foreach (int team in new[] { 0, 1 })
             {
                 float[] times = spawned.Where(s => s.team == team).Select(s => s.time).ToArray();
+                // Each spawn is seen in the frame after it, so a gap may look a frame shorter or longer.
                 for (int i = 1; i < times.Length; i++)
-                    Assert.InRange(times[i] - times[i - 1], 0.99f, 3.05f);
+                    Assert.InRange(times[i] - times[i - 1], 1f - Commands.FrameTime - 0.001f, 3f + Commands.FrameTime + 0.001f);
             }
             Assert.Equal(1, PhotonNetwork.room.CustomProperties["IsGeneratedAllNPCs"]);
             // Team 0's AI take spawn points 1 to 4 (the player holds 0) with pool indices 0 to 3.
