@@ -1,5 +1,6 @@
 using BehaviorDesigner.Runtime;
 using DraraVan;
+using SickscoreGames.HUDNavigationSystem;
 using TurboSquad;
 using UnityEngine;
 using UnityEngine.AI;
@@ -64,8 +65,8 @@ namespace Example
 
         /// <summary>
         /// The battle: the teams' spawn points 900 apart on the ground (the mechs see each other, out of every gun's
-        /// range), the battle's controls, the main camera, the HUD ("Main UI", "Joystick UI"), the mech selection
-        /// with its tips, and the one-time battle tips.
+        /// range), the battle's controls with the FX pool, the main camera, the HUD ("Main UI", "Joystick UI", the
+        /// navigation system holding the target), the mech selection with its tips, and the one-time battle tips.
         /// </summary>
         static void BuildBattle()
         {
@@ -74,12 +75,13 @@ namespace Example
             ground.GetComponent<BoxCollider>().size = new Vector3(2000, 1, 2000);
             ground.transform.position = new Vector3(0, -0.5f, 0);
 
-            GameObject camera = Add("Main Camera", null, typeof(Camera), typeof(CameraController));
+            GameObject camera = Add("Main Camera", null, typeof(Camera), typeof(CameraController), typeof(ZombotCameraShake));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0, 60, -520);
 
             GameObject battle = Add("Battle", null, typeof(PhotonView), typeof(AIControlCenter), typeof(ExobotBattleControl), typeof(BattleMain),
-                typeof(PlayerRecordControl), typeof(MechBuilder), typeof(MechSpawnControl));
+                typeof(PlayerRecordControl), typeof(MechBuilder), typeof(MechSpawnControl), typeof(ProjectileUpdateManager));
+            AddFxPool();
             battle.GetComponent<PhotonView>().viewID = 1;
             var spawns = battle.GetComponent<MechSpawnControl>();
             for (int team = 0; team < 2; team++)
@@ -96,6 +98,7 @@ namespace Example
             }
 
             BuildMainUi();
+            Add("HUD Navigation System", null, typeof(HUDNavigationSystem));
             GameObject joystickUi = Ui("Joystick UI", null);
             joystickUi.tag = "Joystick UI";
             Ui("Joystick", Ui("Ultimate Joystick Movement", Ui("Canvas", joystickUi.transform).transform).transform);

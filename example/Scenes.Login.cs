@@ -38,8 +38,8 @@ namespace Example
         };
 
         /// <summary>
-        /// Placeholder models: a part has a hit-point marker and a collider, a weapon its gun and muzzle; a vehicle has
-        /// its mounts and size.
+        /// Placeholder models: a part has a hit-point marker and a collider, a weapon its gun, muzzle and effects; a
+        /// vehicle has its mounts (the parts around its body), size and body collider.
         /// </summary>
         static void RegisterModels()
         {
@@ -58,6 +58,7 @@ namespace Example
                     gun.Name = model;
                     gun.DesignSpec = new GunSpec();
                     Set(gun, "muzzle", Add("Muzzle", root.transform, typeof(Muzzle)).transform);
+                    ArmGun(gun, (string)part.Value["WeaponType"]);
                 });
             }
             foreach (JProperty vehicle in Data(Constants.Asset.VehicleFolder).Properties())
@@ -69,12 +70,20 @@ namespace Example
                     var arms = root.AddComponent<MechArmsSetup>();
                     arms.Spine = Add("Spine", root.transform).transform;
                     arms.ArmsRoot = Add("ArmsRoot", arms.Spine).transform;
+                    arms.ArmsRoot.localPosition = new Vector3(0, 2, 0);
                     arms.Front = Add("Front", arms.ArmsRoot).transform;
+                    arms.Front.localPosition = new Vector3(2, 0, 4);
                     arms.Back = Add("Back", arms.ArmsRoot).transform;
+                    arms.Back.localPosition = new Vector3(2, 0, -4);
                     arms.Left = Add("Left", arms.ArmsRoot).transform;
+                    arms.Left.localPosition = new Vector3(-4, 0, 0);
                     arms.Right = Add("Right", arms.ArmsRoot).transform;
+                    arms.Right.localPosition = new Vector3(2, 0, 0);
                     arms.AudioListener = Add("AudioListener", arms.Spine).transform;
                     root.AddComponent<VehicleDefinition>().Size = new Vector3(6, 8, 6);
+                    var body = root.AddComponent<BoxCollider>();
+                    body.size = new Vector3(6, 8, 6);
+                    body.center = new Vector3(0, 4, 0);
                 });
             }
         }

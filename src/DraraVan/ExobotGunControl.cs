@@ -314,6 +314,7 @@ namespace DraraVan
                 {
                     Aim.IsOnAttachment = true;
                 }
+                Aim.IsOnTarget = true;
 
                 if (exoPart is SpaceEntityStatus)
                 {

@@ -1,9 +1,13 @@
+using PathologicalGames;
 using UnityEngine;
 
 namespace DraraVan
 {
-    /// <summary>A ballistic shell falling with GravityScaler times the gravity. Its flight is issue 9's.</summary>
-    public abstract class GravityBulletProjectile : MonoBehaviour
+    /// <summary>
+    /// A ballistic shell: Shoot gives it its launch velocity, then it falls with GravityScaler times the gravity until
+    /// it hits something, where it explodes (the effect named ImpactPrefab in pool "FX").
+    /// </summary>
+    public class GravityBulletProjectile : ManagedProjectile
     {
         public IWeaponReaction Weapon;
         public string ImpactPrefab;
@@ -11,6 +15,24 @@ namespace DraraVan
         public GameObject Owner;
         public float GravityScaler = 1f;
 
-        public abstract void Shoot(Vector3 velocity);
+        private Vector3 velocity;
+
+        public void Shoot(Vector3 velocity)
+        {
+            this.velocity = velocity;
+        }
+
+        protected override void Fly(float deltaTime)
+        {
+            velocity.y += GravityScaler * Physics.gravity.y * deltaTime;
+            mTransform.rotation = Quaternion.LookRotation(velocity);
+            RaycastHit hit;
+            if (!Move(mTransform, velocity * deltaTime, Owner, out hit))
+                return;
+
+            PoolManager.Pools["FX"].Spawn(ImpactPrefab, hit.point, Quaternion.identity);
+            Explode(hit, ExplosionSFX, Weapon);
+            Land(0);
+        }
     }
 }

@@ -31,6 +31,7 @@ namespace PathologicalGames
         readonly string poolName;
         readonly Dictionary<Transform, Transform> prefabOf = new Dictionary<Transform, Transform>();
         readonly List<Transform> despawned = new List<Transform>();
+        readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
         GameObject root;
 
         public SpawnPool(string poolName)
@@ -49,6 +50,12 @@ namespace PathologicalGames
         }
 
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) => Spawn(prefab, pos, rot, null);
+
+        /// <summary>Adds a prefab to the pool's list (a scene's pool lists its prefabs), so it can be spawned by name.</summary>
+        public void CreatePrefabPool(PrefabPool prefabPool) => prefabs[prefabPool.prefab.name] = prefabPool.prefab;
+
+        /// <summary>Spawns the listed prefab of that name.</summary>
+        public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot) => Spawn(prefabs[prefabName], pos, rot, null);
 
         /// <summary>Reuses a despawned instance of the prefab or clones one, places it and activates it (OnEnable runs).</summary>
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
@@ -85,6 +92,17 @@ namespace PathologicalGames
         {
             Despawn(instance);
             if (instance != null) instance.SetParent(parent != null ? parent : Root, false);
+        }
+    }
+
+    /// <summary>One prefab of a pool's list.</summary>
+    public sealed class PrefabPool
+    {
+        public Transform prefab;
+
+        public PrefabPool(Transform prefab)
+        {
+            this.prefab = prefab;
         }
     }
 }

@@ -6,6 +6,7 @@ using UnityEngine.AI;
 
 namespace UnityEngine
 {
+    [Serializable]
     public struct LayerMask
     {
         static readonly string[] names = new string[32];

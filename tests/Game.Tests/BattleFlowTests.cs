@@ -16,32 +16,33 @@ namespace Game.Tests
         const string Pilot = "pilot-0001";
 
         /// <summary>Signs in, opens the matchmaking panel and presses search, as the lobby's battle button does.</summary>
-        static MatchmakingUIControl Search()
+        static MatchmakingUIControl Search(System.Action inLobby = null)
         {
             LobbyTests.Lobby();
+            inLobby?.Invoke();
             Commands.Click(Commands.Find("Canvas/Lobby/Battle"));
             return MatchmakingUIControl.Instance;
         }
 
         /// <summary>Searches until the match is found and the battle has started.</summary>
-        static void EnterBattle()
+        static void EnterBattle(System.Action inLobby = null)
         {
-            Search();
+            Search(inLobby);
             for (int i = 0; i < 400 && EngineHost.ActiveScene.name != Scenes.Battle; i++)
                 Frames(1);
             Assert.Equal(Scenes.Battle, EngineHost.ActiveScene.name);
             Frames(2);
         }
 
-        static GameObject SpawnPlayer(int mech)
+        internal static GameObject SpawnPlayer(int mech, System.Action inLobby = null)
         {
-            EnterBattle();
+            EnterBattle(inLobby);
             Commands.Click(Commands.Find("Mech Selection/Canvas/Panel/Mech " + mech));
             Frames(8);
             return MechSpawnControl.Instance.CurrentPlayerMech;
         }
 
-        static GameObject AIAt(int team, int spawnPoint) => AIControlCenter.Instance.GeneratedAIEntities[AIControlCenter.Instance.AIPilots.Values
+        internal static GameObject AIAt(int team, int spawnPoint) => AIControlCenter.Instance.GeneratedAIEntities[AIControlCenter.Instance.AIPilots.Values
             .Single(p => p.TeamSetup.Team == team && p.TeamSetup.SpawnPointIndex == spawnPoint).PilotId];
 
         [Fact]
