@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using Mech.Data;
@@ -67,11 +68,16 @@ public class GameSparksManager
             callback(ok);
         });
 
-    /// <summary>Opens a crate; its rewards are shown one by one in the reward pop-up.</summary>
+    /// <summary>Opens a crate: the inventory shows how many are left and the rewards are shown one by one in the reward pop-up.</summary>
     public void ClaimItem(int crateItemId, Action<bool> callback) =>
         Send("CLAIM_ITEM", new Dictionary<string, object> { { "ItemId", crateItemId } }, (ok, data) =>
         {
-            if (ok) ShowRewards(data, UIController.Instance.ItemAcquiredView.ShowChestRewards);
+            if (ok)
+            {
+                Item crate = GameMain.Instance.Player.Items.FirstOrDefault(x => x.ID == crateItemId);
+                UIController.Instance.HangarScreen.InventoryManager.UpdateItemAmount(crateItemId, crate != null ? crate.Amount : 0);
+                ShowRewards(data, UIController.Instance.ItemAcquiredView.ShowChestRewards);
+            }
             callback(ok);
         });
 

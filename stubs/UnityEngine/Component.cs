@@ -80,9 +80,7 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Scheduler.StopRoutine(this, routine);
 
-        public void StopAllCoroutines() => Scheduler.StopAll(this);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

@@ -70,8 +70,6 @@ namespace UnityEngine
         /// <summary>Registers the code that builds a scene, as the editor's scene file would.</summary>
         public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
 
-        public static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
-
         /// <summary>Registers a named asset (a prefab, atlas, text asset...) that Resources and loaders find.</summary>
         public static void RegisterAsset(string name, Object asset) => assets[name] = asset;
 
@@ -216,8 +214,6 @@ namespace UnityEngine
             messages[(type, name)] = found;
             return found;
         }
-
-        internal static bool HasMessage(Component c, string name) => c is MonoBehaviour && Message(c.GetType(), name) != null;
 
         /// <summary>Sends a message the way the engine does: an exception is logged and play goes on.</summary>
         public static object Send(Component c, string name, params object[] args)

@@ -26,7 +26,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => Listeners.Add(call);
-        public void RemoveListener(UnityAction call) => Listeners.Remove(call);
 
         /// <summary>Removes the listeners added by script; persistent ones stay, as in the engine.</summary>
         public void RemoveAllListeners() => Listeners.Clear();
@@ -49,7 +48,6 @@ namespace UnityEngine.Events
             persistentCalls.Add(persistent);
         }
 
-        public int GetPersistentEventCount() => persistentCalls.Count;
 
         /// <summary>Calls the persistent listeners, then the runtime ones, in the order they were added.</summary>
         public void Invoke()

@@ -18,6 +18,7 @@ namespace UnityEngine
             set => objectName = value;
         }
 
+
         public int GetInstanceID() => instanceId;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.isDestroyed;
@@ -119,17 +120,6 @@ namespace UnityEngine
             EngineHost.MoveToDontDestroy(go.transform.root.gameObject);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in EngineHost.AllSceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go is T self) return self;
-                foreach (Component c in go.components)
-                    if (c is T t && !(c is Behaviour b && !b.enabled)) return t;
-            }
-            return null;
-        }
     }
 
     /// <summary>A data asset outside every scene (created with new by the host).</summary>

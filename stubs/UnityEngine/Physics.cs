@@ -25,7 +25,6 @@ namespace UnityEngine
         public int value;
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -60,7 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct Ray
@@ -76,13 +74,11 @@ namespace UnityEngine
 
         public Vector3 origin => originValue;
         public Vector3 direction => directionValue;
-        public Vector3 GetPoint(float distance) => originValue + directionValue * distance;
     }
 
     public abstract class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        public bool isTrigger;
 
         public bool enabled
         {

@@ -71,11 +71,6 @@ namespace UnityEngine
             set => m_Materials = new[] { value };
         }
 
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set => m_Materials = (Material[])value.Clone();
-        }
 
         /// <summary>This renderer's own copy of its first material, made on first use.</summary>
         public Material material
@@ -189,7 +184,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Component
     {
-        public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }

@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Replaces the open scene on the next frame; only kept (DontDestroyOnLoad) objects survive.</summary>
         public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
 
-        public static Scene GetActiveScene() => EngineHost.ActiveScene;
 
         internal static void RaiseSceneLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
 

@@ -45,9 +45,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception e) => Write(LogType.Exception, e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         static void Write(LogType type, object message)
         {
@@ -224,15 +222,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            if (File.Exists(FilePath)) File.Delete(FilePath);
-        }
-
-        public static void Save() { }
     }
 
     /// <summary>Loads the assets the host registered by name.</summary>

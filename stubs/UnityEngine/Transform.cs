@@ -82,15 +82,8 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
 
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d);
-        }
 
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public Transform parent
         {
@@ -160,7 +153,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         /// <summary>A "/"-separated path of child names below this transform; inactive children count.</summary>
         public Transform Find(string path)

@@ -15,7 +15,6 @@ namespace UnityEngine.U2D
 
         public void Add(Sprite sprite) => sprites[sprite.name] = sprite;
 
-        public int spriteCount => sprites.Count;
 
         /// <summary>The sprite of that name, or null.</summary>
         public Sprite GetSprite(string name) => name != null && sprites.TryGetValue(name, out Sprite s) ? s : null;

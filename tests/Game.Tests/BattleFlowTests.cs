@@ -270,7 +270,7 @@ namespace Game.Tests
         public void TheSelectionPanelCyclesLoadingTipsAndShowsTheMechSnapshots()
         {
             EnterBattle();
-            var tips = Object.FindObjectOfType<LoadingScreenGameTip>();
+            var tips = Commands.Find("Mech Selection/Canvas/Panel/Tips").GetComponent<LoadingScreenGameTip>();
             var tipPacks = Field<GameTipPack[]>(tips, "tips");
             int index = Field<int>(tips, "currentTipIndex");
             EngineHost.Run(5.1f, Commands.FrameTime);

@@ -152,7 +152,8 @@ namespace Game.Tests
             // The crate's cell in the hangar's inventory opens its view in the material detail.
             ui.OpenScreen(ui.HangarScreen);
             Click("Canvas/Hangar/Inventory/ItemsTab");
-            Commands.Click(At("Canvas/Hangar/Inventory/Cells").GetComponentsInChildren<InventoryItem>()[3].gameObject);
+            InventoryItem cell = At("Canvas/Hangar/Inventory/Cells").GetComponentsInChildren<InventoryItem>()[3];
+            Commands.Click(cell.gameObject);
             const string view = "Canvas/Hangar/MaterialDetail/";
 
             // Currency, part, part, vehicle, item: the icon by id range, the grid only for parts.
@@ -172,6 +173,7 @@ namespace Game.Tests
             Click(view + "CrateOpen/Open");
             Assert.Equal(41001, GSServer.Sent.Last().Attributes["ItemId"]);
             Assert.Equal(Color.red, At(view + "CrateOpen/Amount").GetComponent<Text>().color);
+            Assert.Equal("<size=28>X </size><size=36>1</size>", Field<Text>(cell, "amountText").text);
             Assert.True(Shown("ItemAcquired"));
             Assert.Equal(new[] { "Metal", "x 200" }, Texts("Canvas/ItemAcquiredLayer/ItemAcquired/Window/ResourceDetail"));
             Click(view + "CrateOpen/Open");

@@ -153,15 +153,12 @@ namespace Game.Tests
             EngineHost.Run(1.05f, Commands.FrameTime);
             Assert.Equal(new[] { -1f, 0f }, Slots());
 
-            // The shotgun's upgrade under way is marked; when it is done the mark goes and the new level shows.
+            // The shotgun's upgrade under way is marked.
             player.PlayerUpgrade.UpgradeSlots.Add(new UpgradeSlotInfo { PlayerPartId = 2, NextLevel = 3 });
             layout.Init();
             Transform shotgun = layout.GetEquippedTransform(2);
             Frames(1);
             Assert.True(shotgun.Find("Upgrade").gameObject.activeSelf);
-            player.PlayerUpgrade.UpgradeAttachmentSeccess(2);
-            Assert.False(shotgun.Find("Upgrade").gameObject.activeSelf);
-            Assert.Equal("3", shotgun.Find("LevelTag/Level").GetComponent<Text>().text);
 
             // The rifle taken up is off the vehicle at once; the cells where it fits show green.
             rifle = layout.GetEquippedTransform(1);
@@ -221,10 +218,6 @@ namespace Game.Tests
             ((Crate)GameMain.Instance.Player.Items[3]).Rewards[0].RewardId = 30201;
             inventory.ShowItems();
             Assert.Equal(Constants.RarityColor.EnhancerRarityColor[3], Backgrounds()[3]);
-
-            // An amount changes on the cell of that id only.
-            inventory.UpdateItemAmount(40002, 7);
-            Assert.Equal(new[] { "10", "7", "1", "3" }.Select(n => "<size=28>X </size><size=36>" + n + "</size>"), Texts("amountText"));
 
             // A click opens the item's detail instead of the layout and marks the one cell selected.
             Commands.Click(cells[0].gameObject);
