@@ -90,7 +90,7 @@ namespace UnityEngine
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
-        /// <summary>Distance along the ray to the surface, or null; a ray starting inside does not hit.</summary>
+        /// <summary>Whether the ray enters the collider within maxDistance (a ray starting inside does not); hit tells where.</summary>
         internal abstract bool Intersect(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit);
 
         public abstract Vector3 ClosestPoint(Vector3 position);
