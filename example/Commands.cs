@@ -236,7 +236,7 @@ namespace Example
             foreach (Transform child in go.transform) Show(child.gameObject, depth + 1);
         }
 
-        /// <summary>What an object shows: texts, sprite names, colours other than white, fills, button states.</summary>
+        /// <summary>What an object shows: texts, sprite names, colours other than white, fills, button and toggle states, choices.</summary>
         public static string Describe(GameObject go)
         {
             var s = new StringBuilder();
@@ -256,6 +256,12 @@ namespace Example
                         break;
                     case Button button:
                         s.Append(button.IsInteractable() && button.enabled ? " [button]" : " [button off]");
+                        break;
+                    case Toggle toggle:
+                        s.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+                        break;
+                    case Dropdown dropdown:
+                        s.Append(" [dropdown " + dropdown.options[dropdown.value].text + "]");
                         break;
                 }
                 if (c is Graphic g && g.color != Color.white) s.Append(" " + Hex(g.color));

@@ -111,7 +111,7 @@ namespace Example
             // The modals, bottom to top.
             Modal<NewsView>(UIController.NewsViewScreen.ScreenTag, "News", canvas);
             Modal<ShopView>(UIController.ShopViewScreen.ScreenTag, "Shop", canvas);
-            Modal<SettingsView>(UIController.Settings.ScreenTag, "Settings", canvas);
+            BuildSettings(Modal<SettingsView>(UIController.Settings.ScreenTag, "Settings", canvas), canvas.Find("Lobby/Settings").GetComponent<Button>());
             Modal<ChestModal>(UIController.ChestModalScreen.ScreenTag, "Chest", canvas);
             Modal<ItemUpgradeModal>(UIController.ItemUpgradeModalScreen.ScreenTag, "ItemUpgrade", canvas);
             Modal<CombatResultModal>(UIController.Modal.CombatResultModal, "CombatResult", canvas);
@@ -162,6 +162,7 @@ namespace Example
             Set(lobby, "menuBtns", new[] { Ui<Button>("TokenStore", lobby.transform) });
             Set(lobby, "equipBtns", new[] { Ui<Button>("TokenStoreEquip", lobby.transform) });
             Ui<Button>("League", lobby.transform);
+            Ui<Button>("Settings", lobby.transform);
 
             var tokens = lobby.gameObject.AddComponent<LobbyTokenAnimControl>();
             lobby.LobbyTokenAnimControl = tokens;
@@ -202,6 +203,17 @@ namespace Example
                 Set(item, "rankText", Label("Rank", item.transform));
                 return item;
             }).ToArray());
+        }
+
+        /// <summary>The settings modal, opened by the lobby's settings button: the music and sound toggles, the language.</summary>
+        static void BuildSettings(SettingsView view, Button open)
+        {
+            open.onClick.AddPersistentListener(view.ShowSettings);
+            Set(view, "musicToggle", Ui<Toggle>("Music", view.transform));
+            Set(view, "soundToggle", Ui<Toggle>("Sound", view.transform));
+            var language = Ui<Dropdown>("Language", view.transform);
+            language.options = new[] { "English", "Korean", "Japanese" }.Select(l => new Dropdown.OptionData { text = l }).ToList();
+            Set(view, "languageDropdown", language);
         }
 
         static void BuildLevelUp(LevelUpModalView view)

@@ -62,4 +62,20 @@ namespace UnityEngine.Events
             foreach (UnityAction a in Listeners.ToArray()) a();
         }
     }
+
+    /// <summary>An event with one argument, with listeners added by script.</summary>
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [NonSerialized] List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        List<UnityAction<T0>> Listeners => listeners ??= new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> a in Listeners.ToArray()) a(arg0);
+        }
+    }
 }

@@ -1,5 +1,7 @@
-// Stand-in for the engine's (Unity's) UI components: graphics with colour, images, texts, buttons, scroll views.
+// Stand-in for the engine's (Unity's) UI components: graphics with colour, images, texts, buttons, toggles, drop-downs,
+// scroll views.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -81,6 +83,66 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] bool m_IsOn = true;
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        /// <summary>A new value calls the listeners.</summary>
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        /// <summary>A click on an active, enabled and interactable toggle turns it over.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) isOn = !isOn;
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text;
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField] List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] int m_Value;
+
+        public DropdownEvent onValueChanged = new DropdownEvent();
+
+        public List<OptionData> options { get => m_Options; set => m_Options = value; }
+
+        /// <summary>The chosen option's index (kept within the options); another choice calls the listeners.</summary>
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                if (m_Value == value) return;
+                m_Value = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 
