@@ -17,7 +17,7 @@ namespace Example
 
         static JObject Data(string bundle) => JObject.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, bundle + ".json")));
 
-        /// <summary>The login scene: GameMain (kept across scenes) with the data control, the sign-in, the loading message.</summary>
+        /// <summary>The login scene: GameMain (kept across scenes) with the data control, the sign-in (then the lobby), the loading message.</summary>
         static void BuildLogin()
         {
             GameObject main = Add("GameMain", null, typeof(GameMain), typeof(ExoAssetControl));
@@ -25,6 +25,7 @@ namespace Example
                 new TextAsset(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "craft_recipes.json"))) { name = "craft_recipes" });
             GameObject login = Add("Login", null, typeof(GameSparksFunction), typeof(LoginControl));
             Set(login.GetComponent<LoginControl>(), "gameSparksFunction", login.GetComponent<GameSparksFunction>());
+            Set(login.GetComponent<LoginControl>(), "lobbyScene", Lobby);
             GameObject canvas = Ui("Canvas", null);
             Ui("LoadingMessage", canvas.transform, typeof(Text)).tag = "LoadingMessage";
             AddLoginBattleParts();

@@ -16,14 +16,20 @@ public class GameSparksManager
 {
     public static GameSparksManager Instance { get; } = new GameSparksManager();
 
-    /// <summary>Sends one event; the callback gets whether it succeeded and the answer's script data.</summary>
+    /// <summary>
+    /// Sends one event; the callback gets whether it succeeded and the answer's script data. The connect-loading
+    /// overlay, where the scene has one, is up until the answer comes.
+    /// </summary>
     void Send(string eventKey, Dictionary<string, object> attributes, Action<bool, JObject> callback)
     {
         var request = new LogEventRequest().SetEventKey(eventKey);
         if (attributes != null)
             foreach (KeyValuePair<string, object> a in attributes) request.SetEventAttribute(a.Key, a.Value);
+        ConnectLoadingScreen overlay = ConnectLoadingScreen.Instance;
+        if (overlay != null) overlay.LoadingRequest();
         request.Send(response =>
         {
+            if (overlay != null) overlay.LoadingCompleted();
             JObject data = response.HasErrors || string.IsNullOrEmpty(response.ScriptData?.JSON) ? new JObject() : JObject.Parse(response.ScriptData.JSON);
             if (!response.HasErrors) ReadPlayer(data["Player"] as JObject);
             callback?.Invoke(!response.HasErrors, data);

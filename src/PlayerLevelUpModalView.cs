@@ -185,6 +185,10 @@ public class PlayerLevelUpModalView : ModalBackEvent
         {
             unlockItems[i].gameObject.SetActive(false);
         }
+        for (int i = 0; i < unlockTitles.Count; i++)
+        {
+            unlockTitles[i].gameObject.SetActive(false);
+        }
 
         // The tutorial trigger fires only when a TutorialController exists and the lobby is the
         // current screen.

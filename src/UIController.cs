@@ -326,6 +326,8 @@ public class UIController : MonoBehaviour
         // Passes an empty argument array. OpenScreen closes any current screen before opening the
         // new one.
         OpenScreen(LobbyManager, new object[0]);
+        // The lobby opens once after each sign-in: a league reached since the player was last shown it is shown now.
+        GameMain.Instance.Player.CheckLeagueUp();
     }
 
     void Update()

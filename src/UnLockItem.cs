@@ -28,6 +28,7 @@ public class UnLockItem : MonoBehaviour
     public void UnlockAttachment(EquippableAttachment attachment)
     {
         // Exactly one half is active, because the same item is reused for both kinds.
+        gameObject.SetActive(true);
         vehicleObj.SetActive(false);
         attachmentObj.SetActive(true);
 
@@ -50,6 +51,7 @@ public class UnLockItem : MonoBehaviour
 
     public void UnlockVehicle(MechVehicle vehicle)
     {
+        gameObject.SetActive(true);
         vehicleObj.SetActive(true);
         attachmentObj.SetActive(false);
 

@@ -14,6 +14,7 @@ public class UnlockTitle : MonoBehaviour
     /// </summary>
     public void SetTitle(bool isVehicle)
     {
+        gameObject.SetActive(true);
         if (isVehicle)
         {
             title.text = vehicleTitle;

@@ -26,7 +26,8 @@ namespace GameSparks.Core
 
     /// <summary>
     /// The server: answers each request from the file at GAMESPARKS_ANSWERS (default: the nearest example/server.json),
-    /// an object keyed by request or event key whose values are response fields or {"error": {...}}.
+    /// an object keyed by request or event key whose values are response fields or {"error": {...}}, and may hold a
+    /// "delay" in seconds before the answer comes.
     /// </summary>
     public static class GSServer
     {

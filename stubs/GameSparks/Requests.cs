@@ -1,8 +1,12 @@
-// Stand-in for the GameSparks SDK's requests: each is answered at once, inside Send, by the stand-in server.
+// Stand-in for the GameSparks SDK's requests: each is answered by the stand-in server, at once or, as a slow server
+// would, after its answer's delay.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 namespace GameSparks.Api.Requests
 {
@@ -12,12 +16,21 @@ namespace GameSparks.Api.Requests
 
         protected abstract string Key { get; }
 
-        /// <summary>Calls back once, before returning, with the server's answer.</summary>
+        /// <summary>Calls back once with the server's answer: before returning, or after the answer's "delay" in seconds.</summary>
         public void Send(Action<TResponse> callback)
         {
             var response = new TResponse();
-            response.Read(GSServer.Answer(Key, attributes));
-            callback?.Invoke(response);
+            JObject answer = GSServer.Answer(Key, attributes);
+            response.Read(answer);
+            float delay = answer.Value<float?>("delay") ?? 0;
+            if (delay > 0) Scheduler.Begin(new Coroutine(null, AnswerLater(delay, () => callback?.Invoke(response))));
+            else callback?.Invoke(response);
+        }
+
+        static IEnumerator AnswerLater(float delay, Action answer)
+        {
+            yield return new WaitForSeconds(delay);
+            answer();
         }
     }
 

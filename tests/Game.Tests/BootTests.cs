@@ -70,6 +70,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SignInOpensTheLobbyWithThePlayersVehicle()
+        {
+            Boot();
+            EngineHost.Step(Commands.FrameTime);
+            Assert.Equal(Scenes.Lobby, EngineHost.ActiveScene.name);
+            Assert.NotNull(LobbyTests.At("LobbyMechPreview/MechRoot/Rrex(Clone)"));
+        }
+
+        [Fact]
         public void SignInLogsAnErrorAnswer()
         {
             string answers = Path.Combine(Folder, "server.json");
@@ -85,6 +94,8 @@ namespace Game.Tests
                 Assert.DoesNotContain("Device Authenticated...", logs);
                 Assert.Equal("GET_PLAYER_DATA", GSServer.Sent.Last().Key);
                 Assert.False(GameMain.Instance.IsAlreadyLogin);
+                EngineHost.Step(Commands.FrameTime);
+                Assert.Equal(Scenes.Login, EngineHost.ActiveScene.name);
             }
             finally
             {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using Example;
+using GameSparks.Core;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,8 +31,20 @@ namespace Game.Tests
             PhotonNetwork.player.CustomProperties.Clear();
         }
 
+        /// <summary>Points the game server at a copy of the example's answers, changed.</summary>
+        protected void Answers(Action<JObject> change)
+        {
+            JObject answers = JObject.Parse(File.ReadAllText(GSServer.AnswersPath));
+            change(answers);
+            string path = Path.Combine(Folder, "server.json");
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(path, answers.ToString());
+            Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", path);
+        }
+
         public virtual void Dispose()
         {
+            Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", null);
             EngineHost.Reset();
             LeavePhoton();
             if (Directory.Exists(Folder)) Directory.Delete(Folder, true);

@@ -12,12 +12,11 @@ namespace Game.Tests
 {
     public class LobbyTests : GameTest
     {
-        /// <summary>Signs in, loads the lobby (with the tutorial done unless asked) and plays its first frame.</summary>
+        /// <summary>Signs in (with the tutorial done unless asked) and plays the lobby's first frame.</summary>
         internal static UIController Lobby(bool tutorialDone = true)
         {
             BootTests.Boot();
             if (tutorialDone) GameMain.Instance.Player.Tutorial.SetupTutorial(new TutorialData[0]);
-            EngineHost.LoadScene(Scenes.Lobby);
             Frames(1);
             return UIController.Instance;
         }
@@ -163,17 +162,39 @@ namespace Game.Tests
             loading.LoadingCompleted();
             Assert.False(bg.activeSelf || icon.activeSelf || loading.IsLoading);
             Assert.Equal(0, Field<int>(loading, "loadingCount"));
+        }
 
-            // 15 s with a request open: the timeout modal, the count cleared; its confirm reloads the login scene.
-            loading.LoadingRequest();
+        [Fact]
+        public void TheOverlayIsUpWhileARequestIsOutAndATimeoutSignsInAgain()
+        {
+            Answers(a =>
+            {
+                a["LEVEL_UP_REWARD"]["delay"] = 1;
+                a["LEAGUE_UP_REWARD"]["delay"] = 60;
+            });
+            UIController ui = Lobby();
+            GameObject bg = At("Canvas/ConnectLoading/AlphaBg");
+            ui.PlayerLevelUpModalView.ShowLevelUp(4);
+            Frames(1);
+            Assert.True(bg.activeSelf && ConnectLoadingScreen.Instance.IsLoading);
+            Escape();
+            Assert.True(Shown("PlayerLevelUp"));
+            EngineHost.Run(1f, Commands.FrameTime);
+            Assert.False(bg.activeSelf || ConnectLoadingScreen.Instance.IsLoading);
+            Assert.Equal("500", Text("Canvas/PlayerLevelUpLayer/PlayerLevelUp/Metal"));
+
+            // 15 s without an answer: the timeout modal, the count cleared; its confirm signs in again and opens the lobby.
+            GameMain.Instance.Player.League = 5;
+            GameMain.Instance.Player.CheckLeagueUp();
             EngineHost.Run(14.9f, Commands.FrameTime);
             Assert.False(Shown("Modal"));
             EngineHost.Run(0.2f, Commands.FrameTime);
             Assert.Equal("timeout", Text("Canvas/ModalLayer/Modal/Message"));
-            Assert.False(bg.activeSelf || loading.IsLoading);
-            Assert.Equal(0, Field<int>(loading, "loadingCount"));
+            Assert.False(bg.activeSelf || ConnectLoadingScreen.Instance.IsLoading);
             Commands.Click(At("Canvas/ModalLayer/Modal/Confirm"));
             Assert.Equal(Scenes.Login, EngineHost.ActiveScene.name);
+            Frames(5);
+            Assert.Equal(Scenes.Lobby, EngineHost.ActiveScene.name);
         }
 
         [Fact]
@@ -286,18 +307,32 @@ namespace Game.Tests
             EngineHost.Run(2f, Commands.FrameTime);
             Assert.False(At("Canvas/Lobby/ReceivedToken").activeSelf);
 
-            // A level that unlocks no part hides the unlock text.
+            // A level that unlocks nothing shows no titles or rows and hides the unlock text; then level 3 only its parts.
             ui.PlayerLevelUpModalView.ShowLevelUp(5);
             Assert.False(At(view + "/UnlockText").activeSelf);
+            Assert.Empty(Texts(view + "/Unlocks/Content"));
+            Commands.Click(At(view + "/Finish"));
+            ui.PlayerLevelUpModalView.ShowLevelUp(3);
+            Assert.Equal(new[] { "NEW PARTS", "MachineGun", "MachineGun.", "Quick Draw Mod", "Quick Draw Mod." }, Texts(view + "/Unlocks/Content"));
+        }
+
+        [Fact]
+        public void TheLobbyShowsTheLeagueRisenSinceTheLastSignIn()
+        {
+            Answers(a => a["GET_PLAYER_DATA"]["scriptData"]["Player"]["League"] = 5);
+            Lobby();
+            Assert.True(Shown("PlayerLeagueUp"));
+            Assert.Equal("Bronze 5", Text("Canvas/PlayerLeagueUpLayer/PlayerLeagueUp/leagueName"));
+            Assert.Contains(GSServer.Sent, s => s.Key == "LEAGUE_UP_REWARD");
         }
 
         [Fact]
         public void TheLeagueUpShowsTheLeagueAndTheFirstRewardAndTheTableMarksTheGroup()
         {
+            // Signed in with the league last shown: nothing at the lobby's opening.
             UIController ui = Lobby();
             Player player = GameMain.Instance.Player;
             const string view = "Canvas/PlayerLeagueUpLayer/PlayerLeagueUp/";
-            player.CheckLeagueUp();
             Assert.False(Shown("PlayerLeagueUp"));
 
             player.League = 7;
