@@ -142,6 +142,10 @@ namespace DraraVan
             if (mechInfo.IsMainPlayer)
             {
                 aimIcon.UIComponent.gameObject.SetActive(true);
+                // The HUD's button fires the player's current mech's non-auto guns.
+                Button fireAllButton = mainUI.transform.Find("Canvas/LowerRightButtons/FireAllButton").GetComponent<Button>();
+                fireAllButton.onClick.RemoveAllListeners();
+                fireAllButton.onClick.AddListener(() => { foreach (IMechGun gun in nonAutoFireGuns) gun.StartShoot(); });
             }
 
             isInitialized = true;

@@ -10,6 +10,7 @@ namespace DraraVan
         private GameObject inRangeMark;
         [SerializeField]
         private Text distanceLabel;
+        private Transform target;
 
         public void Display(bool inRange)
         {
@@ -18,7 +19,15 @@ namespace DraraVan
 
         public void UpdateRange(Transform target, float distance)
         {
+            this.target = target;
             distanceLabel.text = Mathf.RoundToInt(distance) + "m";
+        }
+
+        /// <summary>While the target stays, the label follows its distance from the player's mech.</summary>
+        private void Update()
+        {
+            if (target != null && MechSpawnControl.Instance.CurrentPlayerMech != null)
+                distanceLabel.text = Mathf.RoundToInt(Vector3.Distance(target.position, MechSpawnControl.Instance.CurrentPlayerMech.transform.position)) + "m";
         }
     }
 }

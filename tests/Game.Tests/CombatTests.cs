@@ -53,11 +53,11 @@ namespace Game.Tests
             Assert.Same(front, HUDNavigationSystem.Instance.CurrentTarget);
             Assert.Equal(280f, aim.TargetDistance, 3);
 
-            // Locked on: a part is aimed at, the rifle reaches it and fires (the distance shown is from when it was taken).
+            // Locked on: a part is aimed at, the rifle reaches it and fires (the distance shown follows the target from 900).
             Assert.True(guns.Aim.IsOnAttachment);
             Assert.Contains(front.GetComponent<MechInfo>().MechStatus.Skip(1), part => part.transform.position == guns.Aim.Position);
             Assert.True(Commands.Find(RangeAssistant + "/In Range").activeSelf);
-            Assert.Equal("900m", Commands.Find(RangeAssistant + "/Distance").GetComponent<Text>().text);
+            Assert.Equal("280m", Commands.Find(RangeAssistant + "/Distance").GetComponent<Text>().text);
             Assert.True(Gun<Rifle>(mech).CurrentAmmo < 30);
 
             // Up high, out of reach: the camera tilts up past its 20 degrees dead zone, the range assistant goes off.
@@ -229,6 +229,23 @@ namespace Game.Tests
             Assert.False(machineGun.StartShoot(true));
             EngineHost.Run(3.1f, Commands.FrameTime);
             Assert.Equal((50, sounds), (machineGun.CurrentAmmo, MasterAudio.Played.Count));
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void TheFireAllButtonFiresTheNonAutoGunsButNotOneThatReloads()
+        {
+            GameObject mech = Battle(ArmAll);
+            Place(mech, (280, 25));
+            GameObject button = Commands.Find("Main UI/Canvas/LowerRightButtons/FireAllButton");
+            var (sniper, missiles, jericho, rifle) = (Gun<Sniper>(mech), Gun<MissileLauncher>(mech), Gun<JerichoMissileLauncher>(mech), Gun<Rifle>(mech));
+            int rifleAmmo = rifle.CurrentAmmo;
+            Commands.Click(button);
+            Assert.Equal((4, 3, 0, WeaponState.Reloading), (sniper.CurrentAmmo, missiles.CurrentAmmo, jericho.CurrentAmmo, jericho.GunState));
+            // 2 s on the sniper and the pod fire again, the Jericho still reloads (8 s); the auto rifle is not the button's.
+            EngineHost.Run(2, Commands.FrameTime);
+            Commands.Click(button);
+            Assert.Equal((3, 2, 0, rifleAmmo), (sniper.CurrentAmmo, missiles.CurrentAmmo, jericho.CurrentAmmo, rifle.CurrentAmmo));
             Assert.Empty(EngineHost.Errors);
         }
 
