@@ -13,7 +13,7 @@ using UnityEngine.UI;
 namespace Example
 {
     /// <summary>
-    /// The example's command language, one command a line: load SCENE, wait SECONDS, click PATH, key KEYCODE,
+    /// The example's command language, one command a line: load SCENE, wait SECONDS, click PATH, key KEYCODE, pause,
     /// drag PATH DX DY, show [PATH], call PATH Component.Method ARGS, quit. PATH is the hierarchy path from a
     /// root object's name; arguments with spaces go in double quotes.
     /// </summary>
@@ -50,6 +50,11 @@ namespace Example
                         break;
                     case "key":
                         EngineHost.PressKey(Enum.Parse<KeyCode>(words[1]));
+                        Frame();
+                        break;
+                    case "pause":
+                        EngineHost.Pause(true);
+                        EngineHost.Pause(false);
                         Frame();
                         break;
                     case "drag":

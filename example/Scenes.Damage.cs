@@ -31,7 +31,7 @@ namespace Example
             shield.GetComponent<BoxCollider>().size = new Vector3(3, 3, 0.2f);
         }
 
-        /// <summary>A vehicle's hull (a renderer that flashes on hits, a collider on which the body is hit) and its thrusters.</summary>
+        /// <summary>A vehicle's hull (a renderer that flashes on hits, a collider on which the body is hit) and its thrusters, culled out of the main camera's view.</summary>
         static void AddHull(GameObject vehicle, Vector3 size)
         {
             GameObject body = Add("Body", vehicle.transform, typeof(MeshRenderer), typeof(BoxCollider));
@@ -43,7 +43,9 @@ namespace Example
             var flames = new ParticleSystem[2];
             for (int i = 0; i < 2; i++)
             {
-                flames[i] = Add(i == 0 ? "Left" : "Right", thrusters, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+                flames[i] = Add(i == 0 ? "Left" : "Right", thrusters, typeof(ParticleSystem), typeof(MeshRenderer), typeof(CustomParticleCulling)).GetComponent<ParticleSystem>();
+                flames[i].GetComponent<MeshRenderer>().sharedMaterial = new Material("Flame");
+                flames[i].GetComponent<CustomParticleCulling>().target = flames[i];
                 var main = flames[i].main;
                 main.startSizeMultiplier = 2f;
             }

@@ -57,7 +57,7 @@ public class LobbyManager : ScreenBase
 
     /// <summary>
     /// Builds the vehicle of UIController.VehicleId (the player's first one when that is not owned) anew, with
-    /// its fitted parts, under the lobby preview's root.
+    /// its fitted parts, under the lobby preview's root, and takes its snapshot.
     /// </summary>
     void ShowMech()
     {
@@ -76,5 +76,8 @@ public class LobbyManager : ScreenBase
         mechModel = Instantiate(VehiclePool.Instance.Pool[mech.Vehicle.Model], mechRoot);
         mechModel.SetActive(true);
         UIController.Instance.SetupMechAttachment(mech, mechModel.GetComponent<MechArmsSetup>());
+        // The battle's mech selection shows it at its place among the player's mechs; the kept control runs it.
+        MechSnapshotControl snapshots = MechSnapshotControl.Instance;
+        snapshots.StartCoroutine(snapshots.TakeSnapshot(mechs.Keys.ToList().IndexOf(UIController.Instance.VehicleId), mechModel.transform));
     }
 }

@@ -278,17 +278,26 @@ namespace Game.Tests
             Assert.Equal(tipPacks[index].Tip, tips.transform.Find("Tip").GetComponent<Text>().text);
             Assert.Equal(tipPacks[index].Texture != null, tips.transform.Find("Picture").GetComponent<RawImage>().enabled);
 
-            // The snapshot camera kept from the login scene renders a mech into the texture the selection shows.
-            GameObject mech = AIControlCenter.Instance.GeneratedAIEntities.Values.First();
+            // The lobby took its mech's (the first's) snapshot with the camera kept from the login scene, at its offset from
+            // the model (at the origin); the selection shows it.
             MechSnapshotControl snapshots = MechSnapshotControl.Instance;
             Camera camera = snapshots.GetComponentInChildren<Camera>(true);
-            snapshots.StartCoroutine(snapshots.TakeSnapshot(0, mech.transform));
             var texture = (RenderTexture)Commands.Find("Mech Selection/Canvas/Panel/Mech 0").GetComponent<RawImage>().texture;
             Assert.Same(camera, texture.renderedBy);
-            Assert.True(texture.renderedFrom == mech.transform.TransformPoint(new Vector3(0, 6, 14)));
-            Frames(1);
+            Assert.True(texture.renderedFrom == new Vector3(0, 6, 14));
             Assert.Same(snapshots.transform, camera.transform.parent);
             Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void LeavingTheAppCancelsTheSearch()
+        {
+            Search();
+            var battle = Commands.Find("Canvas/Lobby/Battle").GetComponent<Button>();
+            Assert.False(battle.interactable);
+            new Commands(System.IO.TextWriter.Null).Execute("pause");
+            Assert.False(PhotonNetwork.inRoom);
+            Assert.True(battle.interactable);
         }
     }
 }

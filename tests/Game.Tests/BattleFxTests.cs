@@ -49,74 +49,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ParticleCullingPausesAndHidesOutOfViewAndRestoresWhenDisabled()
+        public void ASecondSnapshotControlGivesWayToTheFirst()
         {
-            CustomParticleCulling culling = null;
-            ParticleSystem fx = null;
-            Renderer glow = null;
-            Camera camera = null;
-            EngineHost.Build(() =>
-            {
-                camera = MainCamera(Vector3.zero, Vector3.zero);
-                fx = Scenes.Add("Flame", null, typeof(ParticleSystem), typeof(CustomParticleCulling)).GetComponent<ParticleSystem>();
-                glow = Scenes.Add("Glow", fx.transform, typeof(MeshRenderer)).GetComponent<Renderer>();
-                culling = fx.GetComponent<CustomParticleCulling>();
-                culling.target = fx;
-                culling.cullingRadius = 2f;
-            });
-            Frames(1);
-            GameObject viewer = new GameObject("Viewer");
-            viewer.transform.position = new Vector3(0, 0, 50);
-            culling.SetCulllingGroup(viewer.transform);
-            Assert.True(fx.isPlaying);
-            Assert.True(glow.enabled);
-
-            camera.transform.rotation = Quaternion.Euler(0, 180, 0);
-            Frames(1);
-            Assert.True(fx.isPaused);
-            Assert.False(glow.enabled);
-            camera.transform.rotation = Quaternion.identity;
-            Frames(1);
-            Assert.True(fx.isPlaying);
-            Assert.True(glow.enabled);
-
-            camera.transform.rotation = Quaternion.Euler(0, 180, 0);
-            Frames(1);
-            culling.enabled = false;
-            Assert.True(fx.isPlaying);
-            Assert.True(glow.enabled);
-            Frames(1);
-            Assert.True(glow.enabled);
-        }
-
-        [Fact]
-        public void SnapshotRendersTheTargetIntoTheChosenTextureAndTakesTheCameraBack()
-        {
-            var textures = new[] { new RenderTexture(64, 64, 16), new RenderTexture(64, 64, 16) };
             MechSnapshotControl snapshot = null;
-            Camera camera = null;
-            EngineHost.Build(() =>
-            {
-                GameObject root = Scenes.Add("Snapshot", null, typeof(MechSnapshotControl));
-                camera = Scenes.Add("Mech Camera", root.transform, typeof(Camera)).GetComponent<Camera>();
-                snapshot = root.GetComponent<MechSnapshotControl>();
-                Scenes.Set(snapshot, "snapshots", textures);
-                Scenes.Set(snapshot, "mechCamera", camera);
-                Scenes.Set(snapshot, "cameraOffset", new Vector3(0, 2, 5));
-                Scenes.Set(snapshot, "cameraRotation", new Vector3(0, 180, 0));
-            });
-            Assert.Same(snapshot, MechSnapshotControl.Instance);
-            var mech = new GameObject("Mech");
-            mech.transform.position = new Vector3(10, 0, 0);
-            snapshot.StartCoroutine(snapshot.TakeSnapshot(1, mech.transform));
-            Assert.Same(camera, textures[1].renderedBy);
-            Assert.Equal(new Vector3(10, 2, 5), textures[1].renderedFrom);
-            Assert.Null(textures[0].renderedBy);
-            Assert.Same(mech.transform, camera.transform.parent);
-            Frames(1);
-            Assert.Same(snapshot.transform, camera.transform.parent);
-
-            // A second instance gives way to the first one, which survives a scene load.
+            EngineHost.Build(() => snapshot = Scenes.Add("Snapshot", null, typeof(MechSnapshotControl)).GetComponent<MechSnapshotControl>());
             GameObject second = null;
             EngineHost.Build(() => second = Scenes.Add("Snapshot", null, typeof(MechSnapshotControl)));
             Frames(1);

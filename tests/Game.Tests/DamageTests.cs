@@ -240,7 +240,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EveryMechRecordsItsPositionsAndAnAIsThrustersBurnWithItsSpeed()
+        public void EveryMechRecordsItsPositionsAndAnAIsThrustersBurnWithItsSpeedAndPauseOutOfView()
         {
             GameObject player = Spawn(0);
             var history = player.GetComponent<MovePositionHistory>();
@@ -277,6 +277,15 @@ namespace Game.Tests
             EngineHost.Run(6, Commands.FrameTime);
             Assert.All(flames, f => Assert.Equal(0f, f.main.startSize.constant));
             Assert.All(player.GetComponentsInChildren<ParticleSystem>(), f => Assert.Equal(2f, f.main.startSize.constant));
+
+            // Its flames play while the place it was built at is in the main camera's view; the player turned round, they pause and hide.
+            Assert.All(flames, f => Assert.True(f.isPlaying && f.GetComponent<Renderer>().enabled));
+            player.transform.rotation = Quaternion.Euler(0, 180, 0);
+            Frames(1);
+            Assert.All(flames, f => Assert.True(f.isPaused && !f.GetComponent<Renderer>().enabled));
+            player.transform.rotation = Quaternion.identity;
+            Frames(1);
+            Assert.All(flames, f => Assert.True(f.isPlaying && f.GetComponent<Renderer>().enabled));
             Assert.Empty(EngineHost.Errors);
         }
     }
