@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Mech.Data;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
 /// The hangar's inventory, of one kind at a time: the parts fitted on no vehicle, or the items (materials and
-/// crates) in recycled InventoryItem cells. It lists when shown; InitCB is called once it is listed.
+/// crates) in recycled InventoryItem cells. It lists when shown; InitCB is called once it is listed. A part's cell
+/// dragged hands the drag to a view of the part on the parts layout, which fits it where it is dropped.
 /// </summary>
-public class InventoryManager : MonoBehaviour
+public class InventoryManager : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     public enum InventoryType
     {
@@ -28,6 +30,7 @@ public class InventoryManager : MonoBehaviour
     private readonly Dictionary<EquippableAttachment, Transform> partCells = new Dictionary<EquippableAttachment, Transform>();
     private readonly List<InventoryItem> itemCells = new List<InventoryItem>();
     private Image selectionFrame;
+    private DraggingAttachment draggedPart;
 
     void OnEnable()
     {
@@ -82,6 +85,38 @@ public class InventoryManager : MonoBehaviour
             this.selectionFrame.gameObject.SetActive(false);
         this.selectionFrame = selectionFrame;
         selectionFrame.gameObject.SetActive(true);
+    }
+
+    /// <summary>A part's cell dragged: a view of the part on the layout, where the cell would be, is taken up instead; the prompted cell goes on.</summary>
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        EquippableAttachment part = partCells.FirstOrDefault(x => x.Value.gameObject == eventData.pointerPress).Key;
+        if (part == null)
+            return;
+        draggedPart = UIController.Instance.HangarScreen.PartsLayoutManager.AddPartView(part);
+        Vector2 moved = eventData.position - eventData.pressPosition;
+        draggedPart.transform.position = eventData.pointerPress.transform.position + new Vector3(moved.x, moved.y);
+        draggedPart.OnPointerDown(eventData);
+        draggedPart.OnBeginDrag(eventData);
+        if (TutorialController.Instance != null)
+            TutorialController.Instance.CallNext(eventData.pointerPress);
+    }
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (draggedPart != null)
+            draggedPart.OnDrag(eventData);
+    }
+
+    /// <summary>The view is fitted, or goes and the part stays listed; waiting for a battle it only warned, and goes.</summary>
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        if (draggedPart == null)
+            return;
+        draggedPart.OnEndDrag(eventData);
+        if (PhotonNetwork.inRoom)
+            Destroy(draggedPart.gameObject);
+        draggedPart = null;
     }
 
     /// <summary>The cell of a mod listed, or null.</summary>

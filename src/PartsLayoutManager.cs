@@ -42,15 +42,18 @@ public class PartsLayoutManager : MonoBehaviour
             if (view != null) Destroy(view.gameObject);
         views.Clear();
         foreach (EquippableAttachment part in Mech.EquippedAttachments.Values.SelectMany(x => x))
-        {
-            var view = Instantiate(partViewPrefab, equippedAttachmentCanvasGroup.transform).GetComponent<DraggingAttachment>();
-            view.name = part.Name;
-            view.SetAttachment(part, UIController.Instance.GetOrthoSprite(part.Model), false);
-            view.transform.position = gridControl.GetEquippableGrid(part.EquippedSide).GetEquippedPositionByGridAxis(part.EquippedGrid);
-            views[part.PlayerPartId] = view;
-        }
+            AddPartView(part).transform.position = gridControl.GetEquippableGrid(part.EquippedSide).GetEquippedPositionByGridAxis(part.EquippedGrid);
         CalculateMech();
         InitCB?.Invoke();
+    }
+
+    /// <summary>A view of the part on the layout: a fitted part's, or an inventory part's that takes over the drag of its cell.</summary>
+    public DraggingAttachment AddPartView(EquippableAttachment part)
+    {
+        var view = Instantiate(partViewPrefab, equippedAttachmentCanvasGroup.transform).GetComponent<DraggingAttachment>();
+        view.name = part.Name;
+        view.SetAttachment(part, UIController.Instance.GetOrthoSprite(part.Model), false);
+        return views[part.PlayerPartId] = view;
     }
 
     /// <summary>The preview button: the vehicle model with its parts instead of the layout.</summary>
@@ -122,6 +125,7 @@ public class PartsLayoutManager : MonoBehaviour
             GameSparksManager.Instance.UpdAttachment(part.PlayerPartId, Mech.Vehicle.PlayerPartId, side, axis);
         DisplayAllPartsLayout(false, null);
         CalculateMech();
+        UIController.Instance.HangarScreen.InventoryManager.CheckEquippedPart(part.PlayerPartId);
 
         if (part.EquippedSide != side)
         {

@@ -196,6 +196,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnInventoryPartDraggedOntoFreeCellsIsFittedAndOneDroppedOnAFullSideComesBack()
+        {
+            UIController ui = Hangar();
+            InventoryManager inventory = ui.HangarScreen.InventoryManager;
+            string warning = null;
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Warning) warning = text; };
+            // The Jericho fills the free Back side: fitted on the server, shown on the layout, no longer listed, one gun more.
+            Vector3 back = ui.HangarScreen.PartsLayoutManager.GetEquipModGridPos(EquipSide.Back, new GridAxis(0, 0)).position;
+            Transform cell = inventory.GetWeaponAttachment(10601);
+            Commands.Drag(cell.gameObject, back.x - cell.position.x, back.y - cell.position.y);
+            GSSentRequest sent = GSServer.Sent.Last();
+            Assert.Equal(new object[] { "UPD_ATTACHMENT", 8, "Back", 0, 0 }, new[] { sent.Key, sent.Attributes["PartId"], sent.Attributes["Side"], sent.Attributes["X"], sent.Attributes["Y"] });
+            Assert.Equal(back, ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(8).position);
+            Assert.Null(inventory.GetWeaponAttachment(10601));
+            Assert.Equal("3", At("Canvas/TopBar/GunCap/Energy").GetComponent<Text>().text);
+
+            // The Sniper dropped on the full Back side: the warning, and it stays listed, not fitted.
+            cell = inventory.GetWeaponAttachment(10301);
+            Commands.Drag(cell.gameObject, back.x - cell.position.x, back.y - cell.position.y);
+            Assert.Equal("No room for Sniper on Back", warning);
+            Assert.NotNull(inventory.GetWeaponAttachment(10301));
+            Assert.Null(ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(7));
+            Assert.Equal(EquipSide.None, GameMain.Instance.Player.GetAttachment(7).EquippedSide);
+            Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+        }
+
+        [Fact]
         public void TheInventoryShowsItemsWithAmountsAndRarityAndOpensTheirDetail()
         {
             UIController ui = Hangar();
