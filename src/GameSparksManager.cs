@@ -68,14 +68,16 @@ public class GameSparksManager
             callback(ok);
         });
 
-    /// <summary>Opens a crate: the inventory shows how many are left and the rewards are shown one by one in the reward pop-up.</summary>
+    /// <summary>Opens a crate: the inventory and the open detail show how many are left and the rewards are shown one by one in the reward pop-up.</summary>
     public void ClaimItem(int crateItemId, Action<bool> callback) =>
         Send("CLAIM_ITEM", new Dictionary<string, object> { { "ItemId", crateItemId } }, (ok, data) =>
         {
             if (ok)
             {
                 Item crate = GameMain.Instance.Player.Items.FirstOrDefault(x => x.ID == crateItemId);
-                UIController.Instance.HangarScreen.InventoryManager.UpdateItemAmount(crateItemId, crate != null ? crate.Amount : 0);
+                int left = crate != null ? crate.Amount : 0;
+                UIController.Instance.HangarScreen.InventoryManager.UpdateItemAmount(crateItemId, left);
+                UIController.Instance.HangarScreen.MaterialDetailPanel.UpdateAmount(left);
                 ShowRewards(data, UIController.Instance.ItemAcquiredView.ShowChestRewards);
             }
             callback(ok);

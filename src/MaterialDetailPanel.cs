@@ -13,11 +13,14 @@ public class MaterialDetailPanel : MonoBehaviour
     {
         icon.sprite = item is Crate crate ? crate.GetSprite() : UIController.Instance.GetMaterialsIcon(item.ID.ToString());
         nameText.text = item.Name;
-        amountText.text = string.Format(TurboSquad.Constants.StringFormat.AmountFormat, item.Amount);
+        UpdateAmount(item.Amount);
         // A crate also shows its rewards and the opening panel.
         if (item is Crate c) crateDetail.Init(c, c.ID.ToString());
         else crateDetail.Close();
     }
+
+    /// <summary>The shown item's amount has changed (a crate opened).</summary>
+    public void UpdateAmount(int amount) => amountText.text = string.Format(TurboSquad.Constants.StringFormat.AmountFormat, amount);
 
     /// <summary>The close button.</summary>
     public void Close()

@@ -174,6 +174,7 @@ namespace Game.Tests
             Assert.Equal(41001, GSServer.Sent.Last().Attributes["ItemId"]);
             Assert.Equal(Color.red, At(view + "CrateOpen/Amount").GetComponent<Text>().color);
             Assert.Equal("<size=28>X </size><size=36>1</size>", Field<Text>(cell, "amountText").text);
+            Assert.Equal("x 1", Text(view + "amountText"));
             Assert.True(Shown("ItemAcquired"));
             Assert.Equal(new[] { "Metal", "x 200" }, Texts("Canvas/ItemAcquiredLayer/ItemAcquired/Window/ResourceDetail"));
             Click(view + "CrateOpen/Open");
