@@ -77,6 +77,7 @@ namespace Example
             Set(guide, "icon", Ui<Image>("Icon", guide.transform));
             Set(guide, "amountText", Label("Amount", guide.transform));
             Set(guide, "messageText", Label("Message", guide.transform));
+            ButtonTo("Go", guide.transform, guide.OpenHangar);
             Set(detail, "guide", guide);
 
             // Where the preview root and the model sit, per model: farther back for larger parts.

@@ -50,7 +50,10 @@ namespace Example
         static void BuildHangar(Transform canvas)
         {
             var hangar = Tagged<HangarScreen>(UIController.HangarScreenTag.ScreenTag, "Hangar", canvas);
-            var layout = hangar.PartsLayoutManager = Panel("PartsLayout", hangar.transform, typeof(PartsLayoutManager)).GetComponent<PartsLayoutManager>();
+            // The parts layout is built active but hidden, as the kit leaves a panel not shown yet: its grids can be set up
+            // on a first opening straight into an item's detail, which does not show it.
+            var layout = hangar.PartsLayoutManager = Panel("PartsLayout", hangar.transform, typeof(PartsLayoutManager), true).GetComponent<PartsLayoutManager>();
+            layout.GetComponent<uGUIPanelManager.uGUIManagedPanel>().panelState = uGUIPanelManager.PanelState.Hide;
             Set(layout, "gridControl", BuildGrids(layout.transform, true));
             Set(layout, "equippedAttachmentCanvasGroup", Ui<CanvasGroup>("Equipped", layout.transform));
             Set(layout, "partViewPrefab", EngineHost.GetAsset<GameObject>("PartView"));
@@ -125,6 +128,7 @@ namespace Example
             var guide = Inactive(Ui("Guide", d)).AddComponent<GuideToHangar>();
             TextFields(guide, guide.transform, "amountText", "messageText");
             Set(guide, "icon", Ui<Image>("Icon", guide.transform));
+            ButtonTo("Go", guide.transform, guide.OpenHangar);
             Set(detail, "guide", guide);
 
             var sell = detail.ResourceModalView = Inactive(Ui("SellModal", d)).AddComponent<ResourceModalView>();

@@ -22,7 +22,8 @@ namespace uGUIPanelManager
 
     public class uGUIManagedPanel : MonoBehaviour
     {
-        public PanelState panelState = PanelState.Hide;
+        /// <summary>Hide for an inactive panel; a scene may mark an active one hidden, as the kit leaves a panel it has not shown yet (out of view, not deactivated).</summary>
+        public PanelState panelState = PanelState.Show;
         public PanelStateTransform[] stateTransform = { new PanelStateTransform() };
     }
 
@@ -39,7 +40,7 @@ namespace uGUIPanelManager
             instance = this;
         }
 
-        /// <summary>Collects every managed panel of the open scene, inactive ones too; each one's state follows its object's.</summary>
+        /// <summary>Collects every managed panel of the open scene, inactive ones too; an inactive one is hidden.</summary>
         public void SearchPaneles()
         {
             managedPanels.Clear();
@@ -52,7 +53,7 @@ namespace uGUIPanelManager
             {
                 var panel = go.GetComponent<uGUIManagedPanel>();
                 if (panel == null || managedPanels.Contains(panel)) continue;
-                panel.panelState = go.activeSelf ? PanelState.Show : PanelState.Hide;
+                if (!go.activeSelf) panel.panelState = PanelState.Hide;
                 managedPanels.Add(panel);
             }
         }
@@ -67,11 +68,11 @@ namespace uGUIPanelManager
             return managedPanels.Find(p => p.gameObject.name == panelName);
         }
 
-        /// <summary>Show activates the panel and invokes its after-enter event; Hide deactivates it. The flags are ignored.</summary>
+        /// <summary>Show activates the panel and invokes its after-enter event; Hide deactivates it, unless it is hidden already. The flags are ignored.</summary>
         public void SetPanelStateInst(string panelName, PanelState state, bool flag1, bool flag2 = false, bool flag3 = false)
         {
             uGUIManagedPanel panel = FindPanelInst(panelName);
-            if (panel == null) return;
+            if (panel == null || state == PanelState.Hide && panel.panelState == state) return;
             panel.panelState = state;
             panel.gameObject.SetActive(state != PanelState.Hide);
             if (state != PanelState.Hide && panel.stateTransform.Length > 0) panel.stateTransform[0].callAfterEnterState.Invoke();

@@ -223,6 +223,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRedeemGuideOpensTheHangarAtItsItemOnTheFirstOpening()
+        {
+            UIController ui = LobbyTests.Lobby();
+            ui.OpenScreen(ui.CraftView);
+            Frames(1);
+            // Heavy Plating asks for a Redeem Ticket: the guide's button opens the hangar, not opened before, at the ticket.
+            Commands.Click(At("Canvas/Craft/CraftList/Armor"));
+            Commands.Click(At("Canvas/Craft/CraftList/List/Content/CraftItem(Clone)#2"));
+            Commands.Click(At("Canvas/Craft/CraftDetail/Guide/Go"));
+            Assert.Equal(new[] { "Inventory", "BottomBar", "MaterialDetail" }, Panels());
+            Assert.Equal("Redeem Ticket", At("Canvas/Hangar/MaterialDetail/nameText").GetComponent<Text>().text);
+            Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+        }
+
+        [Fact]
         public void TheInventoryShowsItemsWithAmountsAndRarityAndOpensTheirDetail()
         {
             UIController ui = Hangar();
