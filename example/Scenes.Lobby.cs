@@ -73,7 +73,7 @@ namespace Example
                 .Concat(new[] { "1x1Rifle", "Ammo", "Reactor", "Plating", "Spring", "Thruster", "Shield" }.Select(s => "Sketch_" + s)).ToArray()));
             Set(ui, "vehicleAtlas", Atlas("Vehicles", vehicles.Select(v => "Icon_" + v.Value["Name"]).ToArray()));
             Set(ui, "gridStyleAtlas", Atlas("GridStyles", parts.Select(p => (string)p.Value["GridStyle"]).Distinct().ToArray()));
-            Set(ui, "propertyAtlas", Atlas("Properties", new[] { "level", "armor", "power", "speed", "max speed", "ammo", "enhance", "enhance2" }.Select(s => s + "_icon").ToArray()));
+            Set(ui, "propertyAtlas", Atlas("Properties", new[] { "level", "armor", "power", "speed", "max speed", "ammo", "reload", "enhance", "enhance2" }.Select(s => s + "_icon").ToArray()));
             Set(ui, "materialsAtlas", Atlas("Materials", Data(Constants.Asset.ItemFolder).Properties().Select(i => "Mat_" + i.Value["ID"]).Append("Mat_blueprint").ToArray()));
             Set(ui, "currencyAtlas", Atlas("Currencies", "currency_1", "currency_2", "currency_3"));
             Set(ui, "vehicleStorageAtlas", Atlas("VehicleStorage", vehicles.Select(v => "Vehicle_" + v.Value["Id"]).ToArray()));
