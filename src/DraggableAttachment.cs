@@ -7,10 +7,8 @@ using UnityEngine.EventSystems;
 /// A part's view that the pointer presses, taps and drags: it follows the pointer once the drag threshold
 /// is passed, and on the drop finds the vehicle side's grids under the pointer and where the part fits there.
 /// </summary>
-public abstract class DraggableAttachment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
-{
-    public enum DragState
-    {
+public abstract class DraggableAttachment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler {
+    public enum DragState {
         None,
         Dragging,
         Equipped,
@@ -43,39 +41,33 @@ public abstract class DraggableAttachment : MonoBehaviour, IPointerDownHandler, 
     PointerEventData pointer;
     Vector3 grabOffset;
 
-    public virtual void OnPointerDown(PointerEventData eventData)
-    {
+    public virtual void OnPointerDown(PointerEventData eventData) {
         pointer = eventData;
         currentPointerObj = eventData.pointerPress;
         grabOffset = transform.position - new Vector3(eventData.position.x, eventData.position.y);
     }
 
     /// <summary>A tap (released on the part, no drag) shows the part's detail.</summary>
-    public virtual void OnPointerUp(PointerEventData eventData)
-    {
+    public virtual void OnPointerUp(PointerEventData eventData) {
         if (!isDrag && currentPointerObj == gameObject)
             UIController.Instance.HangarScreen.ItemDetailPanel.Init(Part);
     }
 
-    public virtual void OnBeginDrag(PointerEventData eventData)
-    {
+    public virtual void OnBeginDrag(PointerEventData eventData) {
         isDrag = true;
     }
 
-    public virtual void OnDrag(PointerEventData eventData)
-    {
+    public virtual void OnDrag(PointerEventData eventData) {
         attachmentTransform.position = new Vector3(eventData.position.x, eventData.position.y) + grabOffset;
     }
 
     /// <summary>Finds the side under the drop point and the cells where the part fits on it; ends the drag.</summary>
-    public virtual void OnEndDrag(PointerEventData eventData)
-    {
+    public virtual void OnEndDrag(PointerEventData eventData) {
         hit = Physics2D.Raycast(eventData.position, Vector2.zero);
         currentSide = hit.collider != null ? UIController.Instance.HangarScreen.PartsLayoutManager.GetSide(hit.collider.gameObject) : EquipSide.None;
         potentialEquippableGrids = null;
         exoError = null;
-        if (currentSide != EquipSide.None)
-        {
+        if (currentSide != EquipSide.None) {
             potentialEquippableGrids = mech.GetPotentialEquippableGrids(currentSide, Part);
             if (potentialEquippableGrids.EquippableGrids.Count == 0)
                 exoError = new ExoError(1, "No room for " + Part.Name + " on " + currentSide);
@@ -84,26 +76,22 @@ public abstract class DraggableAttachment : MonoBehaviour, IPointerDownHandler, 
     }
 
     /// <summary>Whether the part was dropped on a side's grids with room for it.</summary>
-    protected bool IsEquippable(GameObject hitObj)
-    {
+    protected bool IsEquippable(GameObject hitObj) {
         return UIController.Instance.HangarScreen.PartsLayoutManager.GetSide(hitObj) != EquipSide.None
             && potentialEquippableGrids != null && potentialEquippableGrids.EquippableGrids.Count > 0;
     }
 
-    protected bool IsOutDragThreshold()
-    {
+    protected bool IsOutDragThreshold() {
         return pointer != null && (pointer.position - pointer.pressPosition).magnitude >= dragThreshold;
     }
 
     /// <summary>Parts stay as they are while the player waits in a battle room.</summary>
-    protected bool IsWaitToBattle()
-    {
+    protected bool IsWaitToBattle() {
         return PhotonNetwork.inRoom;
     }
 
     /// <summary>The upgrade mark shows while the part is being upgraded.</summary>
-    protected void CheckUpgradeState()
-    {
+    protected void CheckUpgradeState() {
         if (upgradeIconObj != null)
             upgradeIconObj.SetActive(GameMain.Instance.Player.PlayerUpgrade.IsUpgrading(Part.PlayerPartId));
     }
