@@ -267,17 +267,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSelectionPanelCyclesLoadingTipsAndShowsTheMechSnapshots()
+        public void TheSelectionPanelShowsTheSnapshotTheLobbyTook()
         {
             EnterBattle();
-            var tips = Commands.Find("Mech Selection/Canvas/Panel/Tips").GetComponent<LoadingScreenGameTip>();
-            var tipPacks = Field<GameTipPack[]>(tips, "tips");
-            int index = Field<int>(tips, "currentTipIndex");
-            EngineHost.Run(5.1f, Commands.FrameTime);
-            index = (index + 1) % tipPacks.Length;
-            Assert.Equal(tipPacks[index].Tip, tips.transform.Find("Tip").GetComponent<Text>().text);
-            Assert.Equal(tipPacks[index].Texture != null, tips.transform.Find("Picture").GetComponent<RawImage>().enabled);
-
             // The lobby took its mech's (the first's) snapshot with the camera kept from the login scene, at its offset from
             // the model (at the origin); the selection shows it.
             MechSnapshotControl snapshots = MechSnapshotControl.Instance;

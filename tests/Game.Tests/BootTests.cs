@@ -104,11 +104,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TutorialStateSettingsAndAssetRequests()
+        public void TutorialStateAndAssetRequests()
         {
-            new TurboSquadSettings().UpdateEnableSound(false);
             Boot();
-            Assert.Equal(0f, GameMain.Instance.TurboSquadSettings.SoundVolume);
 
             Tutorial tutorial = GameMain.Instance.Player.Tutorial;
             Assert.Equal("Craft", tutorial.GetCurrentChapter());

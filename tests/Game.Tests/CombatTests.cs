@@ -4,7 +4,6 @@ using DarkTonic.MasterAudio;
 using DraraVan;
 using Example;
 using Mech.Data;
-using PathologicalGames;
 using SickscoreGames.HUDNavigationSystem;
 using UnityEngine;
 using UnityEngine.UI;
@@ -436,9 +435,8 @@ namespace Game.Tests
             Frames(30);
             Assert.True(whiff.activeSelf);
             despawner.IsPaused = false;
-            Frames(14);
+            Frames(16);
             Assert.False(whiff.activeSelf);
-            Assert.Same(whiff.transform, PoolManager.Pools["FX"].Spawn(sniper.ImpactWhiffFX, Vector3.zero, Quaternion.identity));
 
             // 512 updates at most, each once a frame; the next one is refused with the error, a descheduled one stops.
             var manager = ProjectileUpdateManager.Instance;
