@@ -6,11 +6,7 @@ using UnityEngine;
 public enum PhotonTargets
 {
     All,
-    Others,
-    MasterClient,
     AllBuffered,
-    OthersBuffered,
-    AllViaServer,
     AllBufferedViaServer
 }
 

@@ -41,11 +41,10 @@ public class PhotonView : MonoBehaviour
 
     /// <summary>
     /// Calls, at once, the [PunRPC] method of that name whose parameters fit the arguments on each script of this
-    /// object. Only this client exists, so every target but Others and OthersBuffered reaches it.
+    /// object. Only this client exists, so every target reaches it.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
         parameters = parameters ?? new object[0];
         bool found = false;
         foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())

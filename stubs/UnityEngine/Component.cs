@@ -26,7 +26,6 @@ namespace UnityEngine
             set => gameObjectRef.tag = value;
         }
 
-        public bool CompareTag(string t) => gameObjectRef.tag == t;
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();

@@ -65,8 +65,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         /// <summary>Runs OnEnable/OnDisable on every object whose activeInHierarchy changes, Awake first on first activation.</summary>
         public void SetActive(bool value)
         {

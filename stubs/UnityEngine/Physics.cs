@@ -58,7 +58,6 @@ namespace UnityEngine
                 return body != null ? body.transform : collider.transform;
             }
         }
-
     }
 
     public struct Ray
@@ -236,7 +235,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
     }
 
     public static class Physics
