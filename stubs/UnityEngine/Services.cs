@@ -163,7 +163,7 @@ namespace UnityEngine
 
         /// <summary>Where PlayerPrefs are kept: PERSISTENT_DATA_PATH, else a folder in the temporary folder.</summary>
         public static string persistentDataPath =>
-            Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "exobot-player");
+            Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "game-player");
 
         static string FindUp(string folder)
         {

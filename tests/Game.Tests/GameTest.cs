@@ -13,7 +13,7 @@ namespace Game.Tests
     /// <summary>Each test starts on a fresh engine with its own preferences folder.</summary>
     public abstract class GameTest : IDisposable
     {
-        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "exobot-tests", Guid.NewGuid().ToString("N"));
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
         protected GameTest()
         {
