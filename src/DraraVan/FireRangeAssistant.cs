@@ -27,7 +27,7 @@ namespace DraraVan
         private void Update()
         {
             if (target != null && MechSpawnControl.Instance.CurrentPlayerMech != null)
-                distanceLabel.text = Mathf.RoundToInt(Vector3.Distance(target.position, MechSpawnControl.Instance.CurrentPlayerMech.transform.position)) + "m";
+                UpdateRange(target, Vector3.Distance(target.position, MechSpawnControl.Instance.CurrentPlayerMech.transform.position));
         }
     }
 }

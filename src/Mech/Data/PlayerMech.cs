@@ -27,7 +27,7 @@ namespace Mech.Data
                     foreach (GridAxis cell in part.Grids)
                     {
                         int x = part.EquippedGrid.X + cell.X, y = part.EquippedGrid.Y + cell.Y;
-                        if (x >= 0 && y >= 0 && x < map.GetLength(0) && y < map.GetLength(1)) map[x, y] = part;
+                        if (OnMap(map, x, y)) map[x, y] = part;
                     }
                 }
             }
@@ -50,7 +50,7 @@ namespace Mech.Data
                 foreach (GridAxis cell in enhancer.EnhanceGrids)
                 {
                     int x = enhancer.EquippedGrid.X + cell.X, y = enhancer.EquippedGrid.Y + cell.Y;
-                    if (x < 0 || y < 0 || x >= map.GetLength(0) || y >= map.GetLength(1)) continue;
+                    if (!OnMap(map, x, y)) continue;
                     EquippableAttachment target = map[x, y];
                     if (target == null || target == enhancer || !boosted.Add(target)) continue;
                     enhancer.EnhancedAttachmentList.Add(new EnhancedAttachment { PlayerPartId = target.PlayerPartId, EnhancedValue = Apply(enhancer, target) });
@@ -77,8 +77,7 @@ namespace Mech.Data
                     foreach (GridAxis cell in part.Grids)
                     {
                         int cx = x + cell.X, cy = y + cell.Y;
-                        fits &= cx >= 0 && cy >= 0 && cx < map.GetLength(0) && cy < map.GetLength(1)
-                            && cells[cx, cy] != GridState.NotExist && (map[cx, cy] == null || map[cx, cy] == part);
+                        fits &= OnMap(map, cx, cy) && cells[cx, cy] != GridState.NotExist && (map[cx, cy] == null || map[cx, cy] == part);
                     }
                     if (!fits) continue;
                     result.EquippableGrids.Add(new GridAxis(x, y));
@@ -87,6 +86,9 @@ namespace Mech.Data
             }
             return result;
         }
+
+        /// <summary>Whether the cell lies on the side's grid.</summary>
+        static bool OnMap(EquippableAttachment[,] map, int x, int y) => x >= 0 && y >= 0 && x < map.GetLength(0) && y < map.GetLength(1);
 
         static EnhancedValue Apply(AttachmentEnhancer enhancer, EquippableAttachment target)
         {
