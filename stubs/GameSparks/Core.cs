@@ -35,16 +35,8 @@ namespace GameSparks.Core
         public static readonly List<GSSentRequest> Sent = new List<GSSentRequest>();
 
         public static string AnswersPath =>
-            Environment.GetEnvironmentVariable("GAMESPARKS_ANSWERS") ?? FindUp(Path.Combine("example", "server.json"))
+            Environment.GetEnvironmentVariable("GAMESPARKS_ANSWERS") ?? UnityEngine.Application.FindUp(Path.Combine("example", "server.json"))
             ?? Path.GetFullPath(Path.Combine("example", "server.json"));
-
-        static string FindUp(string file)
-        {
-            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-                    if (File.Exists(Path.Combine(d.FullName, file))) return Path.Combine(d.FullName, file);
-            return null;
-        }
 
         /// <summary>Records the request and returns its answer; a key without one (or no file) answers with an error.</summary>
         public static JObject Answer(string key, Dictionary<string, object> attributes)

@@ -79,20 +79,16 @@ namespace UnityEngine
         /// <summary>Builds a prefab: an object outside every scene whose scripts never run; clones of it do.</summary>
         public static GameObject CreatePrefab(string name, Action<GameObject> build, params Type[] components)
         {
-            building++;
-            try
+            GameObject root = null;
+            Build(() =>
             {
-                var root = new GameObject(name, components);
+                root = new GameObject(name, components);
                 active.Roots.Remove(root);
                 root.isAsset = true;
                 build?.Invoke(root);
                 RegisterAsset(name, root);
-                return root;
-            }
-            finally
-            {
-                EndBuild();
-            }
+            });
+            return root;
         }
 
         /// <summary>Runs code that builds objects without running their scripts until it is done, as a scene load does.</summary>
@@ -112,18 +108,21 @@ namespace UnityEngine
 
         // ---- scenes ----
 
+        /// <summary>The registered builder of the scene; an unregistered scene cannot be loaded.</summary>
+        static Action SceneBuilder(string name) =>
+            sceneBuilders.TryGetValue(name, out Action build) ? build
+            : throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+
         internal static void RequestScene(string name)
         {
-            if (!sceneBuilders.ContainsKey(name))
-                throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            SceneBuilder(name);
             pendingScene = name;
         }
 
         /// <summary>Loads a scene at once: the open scene's objects go, the builder runs, Awake/OnEnable run, then sceneLoaded.</summary>
         public static void LoadScene(string name)
         {
-            if (!sceneBuilders.TryGetValue(name, out Action build))
-                throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            Action build = SceneBuilder(name);
             pendingScene = null;
             foreach (GameObject root in active.Roots.ToArray()) DestroyNow(root);
             active = NewScene(name);
@@ -355,7 +354,7 @@ namespace UnityEngine
             Physics.Simulate(Time.deltaTime);
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (mb.started || !mb.enableCalled || !mb.enabled || mb.isDestroyed || !mb.gameObject.activeInHierarchy) continue;
+                if (mb.started || !mb.isActiveAndEnabled) continue;
                 mb.started = true;
                 if (Send(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
             }
@@ -391,8 +390,8 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (!mb.started || !mb.enableCalled || !mb.enabled || mb.isDestroyed || !mb.gameObject.activeInHierarchy) continue;
-                if (Message(mb.GetType(), name) != null) Send(mb, name);
+                if (!mb.started || !mb.isActiveAndEnabled) continue;
+                Send(mb, name);
             }
         }
 

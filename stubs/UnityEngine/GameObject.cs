@@ -21,12 +21,8 @@ namespace UnityEngine
         public GameObject(string name) : this(name, new Type[0]) { }
 
         /// <summary>A GameObject whose component list names RectTransform gets a RectTransform as its transform.</summary>
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
         {
-            this.name = name;
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            transformRef = rect ? new RectTransform() : new Transform();
-            Attach(transformRef);
             EngineHost.AddRoot(this);
             foreach (Type t in components)
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);

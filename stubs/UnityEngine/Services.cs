@@ -165,11 +165,12 @@ namespace UnityEngine
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "game-player");
 
-        static string FindUp(string folder)
+        /// <summary>The nearest file or folder of that name above the working or program folder, or null.</summary>
+        internal static string FindUp(string path)
         {
             foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-                    if (Directory.Exists(Path.Combine(d.FullName, folder))) return Path.Combine(d.FullName, folder);
+                    if (Path.Exists(Path.Combine(d.FullName, path))) return Path.Combine(d.FullName, path);
             return null;
         }
 
