@@ -73,12 +73,7 @@ namespace Example
             Set(detail, "gemAreaObj", gems);
             Set(detail, "gemAmountText", Label("Amount", gems.transform));
             Set(detail, "warningMsgObj", Label("Warning", d, "NOT AVAILABLE").gameObject);
-            var guide = Ui<GuideToHangar>("Guide", d);
-            Set(guide, "icon", Ui<Image>("Icon", guide.transform));
-            Set(guide, "amountText", Label("Amount", guide.transform));
-            Set(guide, "messageText", Label("Message", guide.transform));
-            ButtonTo("Go", guide.transform, guide.OpenHangar);
-            Set(detail, "guide", guide);
+            Set(detail, "guide", Guide(d));
 
             // Where the preview root and the model sit, per model: farther back for larger parts.
             var locate = Add("CraftPreviewLocate", null, typeof(CraftPreviewLocateData)).GetComponent<CraftPreviewLocateData>();
@@ -110,6 +105,16 @@ namespace Example
             Set(crate, "defaultIcon", new Sprite("Mat_blueprint"));
         }
 
+        /// <summary>The redeem guide: the item's icon, amount and message, and the button to the hangar.</summary>
+        static GuideToHangar Guide(Transform parent)
+        {
+            var guide = Ui<GuideToHangar>("Guide", parent);
+            Set(guide, "icon", Ui<Image>("Icon", guide.transform));
+            TextFields(guide, guide.transform, "amountText", "messageText");
+            ButtonTo("Go", guide.transform, guide.OpenHangar);
+            return guide;
+        }
+
         static ItemDetailDesc Desc(ItemDetailDesc row) => Set(row, "descText", Label("Text", row.transform));
 
         /// <summary>The crafting list's entry and header, the description and requirement rows, the crate's reward tile.</summary>
@@ -133,11 +138,12 @@ namespace Example
                 Set(root.GetComponent<CraftItemType>(), "nameText", Label("Name", root.transform));
             }, typeof(RectTransform), typeof(CraftItemType));
             EngineHost.CreatePrefab("CraftDescRow", root => Desc(root.GetComponent<ItemDetailDesc>()), typeof(RectTransform), typeof(ItemDetailDesc));
-            EngineHost.CreatePrefab("CraftMaterialRow", root =>
-            {
-                Set(root.GetComponent<MaterialItem>(), "icon", Ui<Image>("Icon", root.transform));
-                Set(root.GetComponent<MaterialItem>(), "amountText", Label("Amount", root.transform));
-            }, typeof(RectTransform), typeof(MaterialItem));
+            foreach (string name in new[] { "CraftMaterialRow", "RequireItem" })
+                EngineHost.CreatePrefab(name, root =>
+                {
+                    Set(root.GetComponent<MaterialItem>(), "icon", Ui<Image>("Icon", root.transform));
+                    Set(root.GetComponent<MaterialItem>(), "amountText", Label("Amount", root.transform));
+                }, typeof(RectTransform), typeof(MaterialItem));
             EngineHost.CreatePrefab("CrateItem", root =>
             {
                 var item = root.GetComponent<CrateItem>();

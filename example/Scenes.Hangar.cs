@@ -13,12 +13,6 @@ namespace Example
             return button;
         }
 
-        static GameObject Inactive(GameObject go)
-        {
-            go.SetActive(false);
-            return go;
-        }
-
         static T TextFields<T>(T target, Transform parent, params string[] texts) where T : Component
         {
             foreach (string text in texts) Set(target, text, Label(text, parent));
@@ -103,35 +97,33 @@ namespace Example
             TextFields(detail, d, "vehicleName", "levelText", "speedText", "skillText", "gunCapText", "speedCapText", "durabilityText");
             foreach ((string field, string name) in new[] { ("PreviewModelBtn", "PreviewModel"), ("PreviewGridBtn", "PreviewGrid"), ("trashcanBtn", "Trashcan"), ("chooseBtn", "Choose"), ("buyNowBtn", "BuyNow") })
                 Set(detail, field, ButtonTo(name, d));
-            Inactive(d.Find("BuyNow").gameObject);
+            Hidden(d.Find("BuyNow").gameObject);
             Set(detail, "previewBtnText", Label("Text", d.Find("PreviewModel"), "MODEL"));
             Set(detail, "gridBtnText", Label("Text", d.Find("PreviewGrid"), "GRID"));
             foreach ((string field, string name) in new[] { ("loadingCycleObj", "Loading"), ("previewBtnOn", "PreviewOn"), ("gridBtnOn", "GridOn") })
-                Set(detail, field, Inactive(Ui(name, d)));
-            Button purchase = ButtonTo("Purchase", d);
-            Set(detail, "purchaseBtn", purchase);
-            Set(detail, "switchColor", Set(purchase.gameObject.AddComponent<SwitchColor>(), "target", purchase.gameObject.AddComponent<Image>()));
+                Set(detail, field, Hidden(Ui(name, d)));
+            SwitchColor purchase = Switched("Purchase", d);
+            Set(detail, "purchaseBtn", purchase.GetComponent<Button>());
+            Set(detail, "switchColor", purchase);
             Set(detail, "BuildTextObj", Label("Build", purchase.transform, "BUILD").gameObject);
-            GameObject mask = Inactive(Ui("PurchaseMask", d));
+            GameObject mask = Hidden(Ui("PurchaseMask", d));
             Set(detail, "purchaseMask", mask);
             Set(detail, "requireLvText", Label("RequireLv", mask.transform));
-            GameObject gems = Inactive(Ui("GemArea", d));
+            GameObject gems = Hidden(Ui("GemArea", d));
             Set(detail, "gemAreaObj", gems);
             Set(detail, "gemAmountText", Label("GemAmount", gems.transform));
             Set(detail, "requireItemRoot", Ui("Items", Ui("Requirements", d).transform).transform);
             Set(detail, "requireItemPrefab", EngineHost.GetAsset<GameObject>("RequireItem"));
-            Set(detail, "orthoRoot", Inactive(Ui("Orthos", d)).transform);
+            Set(detail, "orthoRoot", Hidden(Ui("Orthos", d)).transform);
             Set(detail, "orthoPrefab", EngineHost.GetAsset<GameObject>("OrthoIcon"));
             Set(detail, "equippableGird", BuildGrids(d, false));
             Set(detail, "infoScrollRect", Ui<ScrollRect>("Info", d));
             Set(detail, "propertyRect", Ui("Properties", d, typeof(Image)).transform);
-            var guide = Inactive(Ui("Guide", d)).AddComponent<GuideToHangar>();
-            TextFields(guide, guide.transform, "amountText", "messageText");
-            Set(guide, "icon", Ui<Image>("Icon", guide.transform));
-            ButtonTo("Go", guide.transform, guide.OpenHangar);
+            GuideToHangar guide = Guide(d);
+            Hidden(guide.gameObject);
             Set(detail, "guide", guide);
 
-            var sell = detail.ResourceModalView = Inactive(Ui("SellModal", d)).AddComponent<ResourceModalView>();
+            var sell = detail.ResourceModalView = Hidden(Ui("SellModal", d)).AddComponent<ResourceModalView>();
             Set(sell, "itemsText", Label("Items", sell.transform));
             Set(sell, "confirmBtn", ButtonTo("Confirm", sell.transform));
             Set(sell, "cancelBtn", ButtonTo("Cancel", sell.transform));
@@ -161,27 +153,27 @@ namespace Example
                     Set(view, field, Ui(name, root.transform).transform);
                 Set(view, "orthoIcon", Ui("Ortho", root.transform, typeof(Image), typeof(UIFXColorRGBControl)).GetComponent<Image>());
                 Set(view, "lvText", Label("Level", Ui("LevelTag", root.transform).transform));
-                Set(view, "upgradeIconObj", Inactive(Ui("Upgrade", root.transform)));
+                Set(view, "upgradeIconObj", Hidden(Ui("Upgrade", root.transform)));
                 Set(view, "tweenCGAlpha", root.GetComponent<TweenScale>());
             }, typeof(RectTransform), typeof(DraggingAttachment), typeof(CanvasGroup), typeof(TweenScale));
             EngineHost.CreatePrefab("InventoryPart", root =>
             {
                 Ui("Icon", root.transform, typeof(Image));
                 Label("Level", root.transform);
-                Inactive(Ui("Selection", root.transform, typeof(Image)));
+                Hidden(Ui("Selection", root.transform, typeof(Image)));
             }, typeof(RectTransform), typeof(Image), typeof(Button));
             EngineHost.CreatePrefab("InventoryItem", root =>
             {
                 var cell = root.GetComponent<InventoryItem>();
                 Set(cell, "button", root.GetComponent<Button>());
                 foreach (string image in new[] { "blueSprint", "iconImage" }) Set(cell, image, Ui<Image>(image, root.transform));
-                Set(cell, "selectImage", Inactive(Ui("Selection", root.transform, typeof(Image))).GetComponent<Image>());
+                Set(cell, "selectImage", Hidden(Ui("Selection", root.transform, typeof(Image))).GetComponent<Image>());
                 TextFields(cell, root.transform, "nameText", "amountText");
             }, typeof(RectTransform), typeof(Image), typeof(Button), typeof(InventoryItem));
             EngineHost.CreatePrefab("VehicleCard", root =>
             {
                 var card = root.GetComponent<VehicleItemCard>();
-                var promo = Inactive(Ui("Promo", root.transform)).AddComponent<VehiclePromo>();
+                var promo = Hidden(Ui("Promo", root.transform)).AddComponent<VehiclePromo>();
                 TextFields(promo, promo.transform, "promoTitle", "promoTime");
                 Set(card, "promo", promo);
                 Set(card, "icon", Ui<Image>("Icon", root.transform));
@@ -192,13 +184,8 @@ namespace Example
                     Set(card, obj, go);
                     Set(card, text, Label("Text", go.transform));
                 }
-                Set(card, "selectionObj", Inactive(Ui("Selection", root.transform)));
+                Set(card, "selectionObj", Hidden(Ui("Selection", root.transform)));
             }, typeof(RectTransform), typeof(Button), typeof(VehicleItemCard));
-            EngineHost.CreatePrefab("RequireItem", root =>
-            {
-                Set(root.GetComponent<MaterialItem>(), "icon", Ui<Image>("Icon", root.transform));
-                Set(root.GetComponent<MaterialItem>(), "amountText", Label("Amount", root.transform));
-            }, typeof(RectTransform), typeof(MaterialItem));
             EngineHost.CreatePrefab("OrthoIcon", root => Set(root.GetComponent<OrthoAttachment>(), "image", Ui<Image>("Image", root.transform)),
                 typeof(RectTransform), typeof(OrthoAttachment));
         }

@@ -244,7 +244,7 @@ namespace Example
         {
             Set(view, "leagueStructData", leagues);
             foreach (string icon in new[] { "leagueIcon", "rewardIcon" }) Set(view, icon, Ui<Image>(icon, view.transform));
-            foreach (string text in new[] { "rewardAmount", "leagueName", "leagueRange" }) Set(view, text, Label(text, view.transform));
+            TextFields(view, view.transform, "rewardAmount", "leagueName", "leagueRange");
             Set(view, "finishBtn", Ui<Button>("Finish", view.transform));
         }
 
@@ -259,7 +259,7 @@ namespace Example
             var part = Ui<AcquiredPartDetail>("PartDetail", window);
             Set(view, "acquiredPartDetail", part);
             foreach ((string field, string prefab) in new[] { ("statPrefab", "StatRow"), ("thinStatPrefab", "ThinStatRow"), ("doubleStatPrefab", "DoubleStatRow"), ("enhanceStatPrefab", "EnhanceStatRow") })
-                Set(part, field, EngineHost.GetAsset<GameObject>("" + prefab));
+                Set(part, field, EngineHost.GetAsset<GameObject>(prefab));
             Set(part, "root", Ui("Stats", part.transform).transform);
             Text partName = Label("Name", part.transform);
             Titled(partName);
@@ -295,7 +295,7 @@ namespace Example
                 leagues.StructData[league] = new LeagueData { LeagueName = groups[(league - 1) / 5] + " " + ((league - 1) % 5 + 1), LowerRank = (league - 1) * 100, UpperRank = league * 100 - 1 };
 
             foreach (string name in new[] { "StatRow", "ThinStatRow" })
-                EngineHost.CreatePrefab("" + name, root => StatRow(root.GetComponent<ItemDetailStat>()), typeof(RectTransform), typeof(ItemDetailStat));
+                EngineHost.CreatePrefab(name, root => StatRow(root.GetComponent<ItemDetailStat>()), typeof(RectTransform), typeof(ItemDetailStat));
             EngineHost.CreatePrefab("DoubleStatRow", root =>
             {
                 var row = root.GetComponent<ItemDetailDoubleStat>();
@@ -324,7 +324,7 @@ namespace Example
             {
                 var row = root.GetComponent<LevelUpInfo>();
                 Set(row, "propertyIcon", Ui<Image>("Icon", root.transform));
-                foreach (string text in new[] { "titleText", "newValueText", "increaseValueText" }) Set(row, text, Label(text, root.transform));
+                TextFields(row, root.transform, "titleText", "newValueText", "increaseValueText");
             }, typeof(RectTransform), typeof(LevelUpInfo));
             EngineHost.CreatePrefab("UnlockTitle", root => Set(root.GetComponent<UnlockTitle>(), "title", Label("Title", root.transform)),
                 typeof(RectTransform), typeof(UnlockTitle));
@@ -334,10 +334,9 @@ namespace Example
                 GameObject vehicle = Ui("Vehicle", root.transform), part = Ui("Attachment", root.transform);
                 Set(row, "vehicleObj", vehicle);
                 Set(row, "attachmentObj", part);
-                foreach (string text in new[] { "vehicleNameText", "vehicleSkillText", "vehicleGunText", "vehicleSpeedText", "vehicleDurabilityText" })
-                    Set(row, text, Label(text, vehicle.transform));
+                TextFields(row, vehicle.transform, "vehicleNameText", "vehicleSkillText", "vehicleGunText", "vehicleSpeedText", "vehicleDurabilityText");
                 Set(row, "vehicleImage", Ui<Image>("vehicleImage", vehicle.transform));
-                foreach (string text in new[] { "attachmentNameText", "attachmentDescText" }) Set(row, text, Label(text, part.transform));
+                TextFields(row, part.transform, "attachmentNameText", "attachmentDescText");
                 foreach (string image in new[] { "rarityBg", "gridStyle", "attachmentImage" }) Set(row, image, Ui<Image>(image, part.transform));
             }, typeof(RectTransform), typeof(UnLockItem));
             EngineHost.CreatePrefab("GridCell", root => Ui("Frame", root.transform, typeof(Image)), typeof(RectTransform), typeof(Image));
@@ -351,7 +350,7 @@ namespace Example
 
         static ItemDetailStat StatRow(ItemDetailStat row)
         {
-            foreach (string text in new[] { "titleText", "valueText", "enhanceText" }) Set(row, text, Label(text, row.transform));
+            TextFields(row, row.transform, "titleText", "valueText", "enhanceText");
             GameObject capped = Ui("Capped", row.transform);
             capped.SetActive(false);
             Set(row, "cappedMark", capped);
