@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DraraVan;
 using Example;
 using GameSparks.Core;
 using Mech.Data;
+using Newtonsoft.Json.Linq;
 using TurboSquad;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,8 +32,7 @@ namespace Game.Tests
         [Fact]
         public void BootLoadsTheStaleDataFillsThePoolsAndSignsIn()
         {
-            var logs = new List<string>();
-            Application.logMessageReceived += (text, trace, type) => logs.Add(text);
+            List<string> logs = Logs();
             Assert.Equal(new[] { "CHECK FOR UPDATES...", "LOADING DATA..." }, Boot());
             GameMain main = GameMain.Instance;
             Assert.True(main.IsDataReady);
@@ -81,26 +79,19 @@ namespace Game.Tests
         [Fact]
         public void SignInLogsAnErrorAnswer()
         {
-            string answers = Path.Combine(Folder, "server.json");
-            Directory.CreateDirectory(Folder);
-            File.WriteAllText(answers, "{ \"DeviceAuthenticationRequest\": { \"error\": { \"DETAILS\": \"UNKNOWN_DEVICE\" } } }");
-            Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", answers);
-            try
+            Answers(a =>
             {
-                var logs = new List<string>();
-                Application.logMessageReceived += (text, trace, type) => logs.Add(text);
-                Boot();
-                Assert.Contains("Error Authenticating Device...", logs);
-                Assert.DoesNotContain("Device Authenticated...", logs);
-                Assert.Equal("GET_PLAYER_DATA", GSServer.Sent.Last().Key);
-                Assert.False(GameMain.Instance.IsAlreadyLogin);
-                EngineHost.Step(Commands.FrameTime);
-                Assert.Equal(Scenes.Login, EngineHost.ActiveScene.name);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", null);
-            }
+                a.RemoveAll();
+                a["DeviceAuthenticationRequest"] = JObject.Parse("{ \"error\": { \"DETAILS\": \"UNKNOWN_DEVICE\" } }");
+            });
+            List<string> logs = Logs();
+            Boot();
+            Assert.Contains("Error Authenticating Device...", logs);
+            Assert.DoesNotContain("Device Authenticated...", logs);
+            Assert.Equal("GET_PLAYER_DATA", GSServer.Sent.Last().Key);
+            Assert.False(GameMain.Instance.IsAlreadyLogin);
+            EngineHost.Step(Commands.FrameTime);
+            Assert.Equal(Scenes.Login, EngineHost.ActiveScene.name);
         }
 
         [Fact]

@@ -256,6 +256,15 @@ namespace Game.Tests
             return Active(prefab).Except(before).ToArray();
         }
 
+        /// <summary>The next bullet the rifle fires by itself, within 30 frames.</summary>
+        static FastBulletProjectile NextBullet(Rifle rifle)
+        {
+            GameObject[] shot = new GameObject[0];
+            for (int i = 0; i < 30 && shot.Length == 0; i++)
+                shot = Spawned(rifle.BulletProjectile, () => Frames(1));
+            return shot.Single().GetComponent<FastBulletProjectile>();
+        }
+
         [Fact]
         public void EachGunLaysOutItsShotsAndTheLaunchersKeepToTheirRanges()
         {
@@ -356,10 +365,7 @@ namespace Game.Tests
             GameObject mech = Battle();
             Place(mech, (200, 0));
             Rifle rifle = Gun<Rifle>(mech);
-            GameObject[] shot = new GameObject[0];
-            for (int i = 0; i < 30 && shot.Length == 0; i++)
-                shot = Spawned(rifle.BulletProjectile, () => Frames(1));
-            var bullet = shot.Single().GetComponent<FastBulletProjectile>();
+            var bullet = NextBullet(rifle);
             var hit = Field<RaycastHit>(bullet, "hit");
             Status part = hit.collider.GetComponentInParent<Status>();
             Assert.True(Field<bool>(bullet, "isHit"));
@@ -393,13 +399,6 @@ namespace Game.Tests
         {
             GameObject mech = Battle(ArmAll);
             Rifle rifle = Gun<Rifle>(mech);
-            FastBulletProjectile NextRifleBullet()
-            {
-                GameObject[] shot = new GameObject[0];
-                for (int i = 0; i < 30 && shot.Length == 0; i++)
-                    shot = Spawned(rifle.BulletProjectile, () => Frames(1));
-                return shot.Single().GetComponent<FastBulletProjectile>();
-            }
 
             // 290 ahead: a target running away at 150 (within 20 degrees of the shot) would be out of the rifle's 300
             // when the bullet arrives: a miss; running sideways or toward it, a hit.
@@ -408,7 +407,7 @@ namespace Game.Tests
             foreach ((Vector3 velocity, bool isHit) in new[] { (new Vector3(0, 0, 150), false), (new Vector3(150, 0, 0), true), (new Vector3(0, 0, -150), true) })
             {
                 agent.velocity = velocity;
-                Assert.Equal(isHit, Field<bool>(NextRifleBullet(), "isHit"));
+                Assert.Equal(isHit, Field<bool>(NextBullet(rifle), "isHit"));
             }
 
             // A shield in the line takes the sniper's bullet; without it a rifle bullet whiffs at the end of its range.

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Example;
 using GameSparks.Core;
@@ -113,21 +111,12 @@ namespace Game.Tests
             Assert.Equal("Shotgun", Text("Canvas/ItemAcquiredLayer/ItemAcquired/Window/PartDetail/Name"));
 
             // A failed craft changes nothing.
-            string answers = Path.Combine(Folder, "answers.json");
-            File.WriteAllText(answers, "{}");
-            Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", answers);
-            try
-            {
-                Click("Canvas/ItemAcquiredLayer/ItemAcquired/Window/Close");
-                Click(Detail + "Craft");
-                Assert.Equal(sent + 2, GSServer.Sent.Count);
-                Assert.Equal("Own: 2", Text(Content + "/CraftItem(Clone)#2/Own"));
-                Assert.False(Shown("ItemAcquired"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", null);
-            }
+            Answers(a => a.RemoveAll());
+            Click("Canvas/ItemAcquiredLayer/ItemAcquired/Window/Close");
+            Click(Detail + "Craft");
+            Assert.Equal(sent + 2, GSServer.Sent.Count);
+            Assert.Equal("Own: 2", Text(Content + "/CraftItem(Clone)#2/Own"));
+            Assert.False(Shown("ItemAcquired"));
 
             // Too few materials, or gems for a gem-priced recipe (buy button, cost in red): a warning, nothing sent.
             GameMain.Instance.Player.Items.Single(i => i.ID == 40002).Amount = 0;

@@ -91,8 +91,7 @@ namespace Game.Tests
             Assert.Null(brute.GetComponent<BehaviorTree>().GetVariable("AttackTarget"));
 
             // A status index out of range only warns.
-            var warnings = new List<string>();
-            Application.logMessageReceived += (message, trace, type) => { if (type == LogType.Warning) warnings.Add(message); };
+            List<string> warnings = Logs(LogType.Warning);
             player.GetComponent<CombatDamageHandler>().ApplyDamage(gun.transform.position, gun.gameObject, 5, 9);
             Assert.StartsWith("Mech status index is outside bound", warnings.Single());
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Example;
 using GameSparks.Core;
@@ -40,6 +41,14 @@ namespace Game.Tests
             Directory.CreateDirectory(Folder);
             File.WriteAllText(path, answers.ToString());
             Environment.SetEnvironmentVariable("GAMESPARKS_ANSWERS", path);
+        }
+
+        /// <summary>The texts logged from now on, of one type only when it is given.</summary>
+        protected static List<string> Logs(LogType? only = null)
+        {
+            var logs = new List<string>();
+            Application.logMessageReceived += (text, trace, type) => { if (only == null || type == only) logs.Add(text); };
+            return logs;
         }
 
         public virtual void Dispose()

@@ -3,25 +3,17 @@ using Example;
 using GameSparks.Core;
 using Mech.Data;
 using TurboSquad;
-using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.LobbyTests;
 
 namespace Game.Tests
 {
     public class HangarTests : GameTest
     {
-        static GameObject At(string path) => Commands.Find(path);
-        static bool Shown(string panel) => uGUIManager.instance.FindPanelInst(panel).panelState == PanelState.Show;
         static string[] Panels() => new[] { "PartsLayout", "Inventory", "BottomBar", "ItemDetail", "MaterialDetail" }.Where(Shown).ToArray();
-
-        static void Escape()
-        {
-            EngineHost.PressKey(KeyCode.Escape);
-            Frames(1);
-        }
 
         static UIController Hangar()
         {
@@ -82,7 +74,7 @@ namespace Game.Tests
             // A pre-selected item skips the layout and opens its detail; closing hides every panel.
             ui.OpenScreen(hangar, InventoryManager.InventoryType.Items, 41001);
             Assert.Equal(new[] { "Inventory", "BottomBar", "MaterialDetail" }, Panels());
-            Assert.Equal(new[] { "Supply Crate", "x 3" }, new[] { "nameText", "amountText" }.Select(t => At("Canvas/Hangar/MaterialDetail/" + t).GetComponent<Text>().text));
+            Assert.Equal(new[] { "Supply Crate", "x 3" }, new[] { "nameText", "amountText" }.Select(t => Text("Canvas/Hangar/MaterialDetail/" + t)));
             Commands.Click(At("Canvas/Hangar/MaterialDetail/Close"));
             Assert.Equal(new[] { "PartsLayout", "Inventory", "BottomBar" }, Panels());
             ui.OpenScreen(ui.LobbyManager);
@@ -180,7 +172,7 @@ namespace Game.Tests
             PhotonNetwork.CreateRoom("wait");
             Commands.Drag(rifle.gameObject, 0, 400);
             PhotonNetwork.LeaveRoom();
-            Assert.Equal("Wait To Battle", At("Canvas/FadeOut/Toast/Message").GetComponent<Text>().text);
+            Assert.Equal("Wait To Battle", Text("Canvas/FadeOut/Toast/Message"));
             Assert.Equal(cell.position, rifle.position);
             Assert.Equal(count, GSServer.Sent.Count);
 
@@ -191,7 +183,7 @@ namespace Game.Tests
             Assert.Null(layout.GetEquippedTransform(1));
             Assert.Equal(EquipSide.None, player.GetAttachment(1).EquippedSide);
             Assert.NotNull(ui.HangarScreen.InventoryManager.GetWeaponAttachment(10101));
-            Assert.Equal("1", At("Canvas/TopBar/GunCap/Energy").GetComponent<Text>().text);
+            Assert.Equal("1", Text("Canvas/TopBar/GunCap/Energy"));
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
         }
 
@@ -200,8 +192,7 @@ namespace Game.Tests
         {
             UIController ui = Hangar();
             InventoryManager inventory = ui.HangarScreen.InventoryManager;
-            string warning = null;
-            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Warning) warning = text; };
+            var warnings = Logs(LogType.Warning);
             // The Jericho fills the free Back side: fitted on the server, shown on the layout, no longer listed, one gun more.
             Vector3 back = ui.HangarScreen.PartsLayoutManager.GetEquipModGridPos(EquipSide.Back, new GridAxis(0, 0)).position;
             Transform cell = inventory.GetWeaponAttachment(10601);
@@ -210,12 +201,12 @@ namespace Game.Tests
             Assert.Equal(new object[] { "UPD_ATTACHMENT", 8, "Back", 0, 0 }, new[] { sent.Key, sent.Attributes["PartId"], sent.Attributes["Side"], sent.Attributes["X"], sent.Attributes["Y"] });
             Assert.Equal(back, ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(8).position);
             Assert.Null(inventory.GetWeaponAttachment(10601));
-            Assert.Equal("3", At("Canvas/TopBar/GunCap/Energy").GetComponent<Text>().text);
+            Assert.Equal("3", Text("Canvas/TopBar/GunCap/Energy"));
 
             // The Sniper dropped on the full Back side: the warning, and it stays listed, not fitted.
             cell = inventory.GetWeaponAttachment(10301);
             Commands.Drag(cell.gameObject, back.x - cell.position.x, back.y - cell.position.y);
-            Assert.Equal("No room for Sniper on Back", warning);
+            Assert.Equal("No room for Sniper on Back", warnings.Last());
             Assert.NotNull(inventory.GetWeaponAttachment(10301));
             Assert.Null(ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(7));
             Assert.Equal(EquipSide.None, GameMain.Instance.Player.GetAttachment(7).EquippedSide);
@@ -233,7 +224,7 @@ namespace Game.Tests
             Commands.Click(At("Canvas/Craft/CraftList/List/Content/CraftItem(Clone)#2"));
             Commands.Click(At("Canvas/Craft/CraftDetail/Guide/Go"));
             Assert.Equal(new[] { "Inventory", "BottomBar", "MaterialDetail" }, Panels());
-            Assert.Equal("Redeem Ticket", At("Canvas/Hangar/MaterialDetail/nameText").GetComponent<Text>().text);
+            Assert.Equal("Redeem Ticket", Text("Canvas/Hangar/MaterialDetail/nameText"));
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
         }
 
@@ -265,7 +256,7 @@ namespace Game.Tests
             Commands.Click(cells[0].gameObject);
             Commands.Click(cells[3].gameObject);
             Assert.Equal(new[] { "Inventory", "BottomBar", "ItemDetail", "MaterialDetail" }, Panels());
-            Assert.Equal(new[] { "Supply Crate", "x 3" }, new[] { "nameText", "amountText" }.Select(t => At("Canvas/Hangar/MaterialDetail/" + t).GetComponent<Text>().text));
+            Assert.Equal(new[] { "Supply Crate", "x 3" }, new[] { "nameText", "amountText" }.Select(t => Text("Canvas/Hangar/MaterialDetail/" + t)));
             Assert.Equal(new[] { false, false, false, true }, cells.Select(c => Field<Image>(c, "selectImage").gameObject.activeSelf));
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
         }

@@ -26,7 +26,7 @@ namespace Game.Tests
         static string Sprite(string path) => At(path).GetComponent<Image>().sprite?.name;
         internal static bool Shown(string panel) => uGUIManager.instance.FindPanelInst(panel).panelState == PanelState.Show;
 
-        static void Escape()
+        internal static void Escape()
         {
             EngineHost.PressKey(KeyCode.Escape);
             Frames(1);
@@ -92,8 +92,7 @@ namespace Game.Tests
             Assert.False(Shown("PartsLayout") || ui.TopBarController.GunCapControl.gameObject.activeSelf);
 
             // Icons: a fallback with a warning, none for an unknown currency; five leagues share an icon.
-            var warnings = new List<string>();
-            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Warning) warnings.Add(text); };
+            List<string> warnings = Logs(LogType.Warning);
             Assert.Equal("Icon_Rifle01", ui.GetEquipmentSprite("Rifle01").name);
             Assert.Equal("Icon_1x1Rifle", ui.GetEquipmentSprite("Laser").name);
             Assert.Equal("Mat_40001", ui.GetMaterialsIcon("49999").name);
@@ -254,8 +253,7 @@ namespace Game.Tests
         public void TheUpgradeResultListsAPartsOrAVehiclesGains()
         {
             UIController ui = Lobby();
-            var warnings = new List<string>();
-            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Warning) warnings.Add(text); };
+            List<string> warnings = Logs(LogType.Warning);
             const string view = "Canvas/LevelUpLayer/LevelUp";
             ui.LevelUpModalView.ShowModal(1, true);
             Assert.Equal(new[] { "LEVEL", "2", "+1", "ARMOR", "48.88889", "+8.888889", "POWER", "92", "+17" }, Texts(view + "/Rows"));

@@ -4,6 +4,7 @@ using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.LobbyTests;
 
 namespace Game.Tests
 {
@@ -11,8 +12,6 @@ namespace Game.Tests
     {
         const string Detail = "Canvas/VehicleStorage/Detail/";
 
-        static GameObject At(string path) => Commands.Find(path);
-        static string Text(string path) => At(path).GetComponent<Text>().text;
         static VehicleItemCard[] Cards() => At("Canvas/VehicleStorage/List/Cards").GetComponentsInChildren<VehicleItemCard>();
         static string Sent() => GSServer.Sent.Last().Key;
 
