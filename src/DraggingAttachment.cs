@@ -213,8 +213,8 @@ public class DraggingAttachment : DraggableAttachment {
 
         if (IsWaitToBattle()) return;
 
-        // A drop on an equippable grid re-equips through a callback; any other drop unequips the
-        // part on the server and destroys this view.
+        // A drop on an equippable grid re-equips through a callback; any other drop unequips a
+        // fitted part on the server and destroys this view.
         if (hit.collider != null && IsEquippable(hit.collider.gameObject)) {
             UIController.Instance.HangarScreen.PartsLayoutManager.Equip(currentSide, potentialEquippableGrids,
                 attachmentTransform, Part, OnEquipCB);
@@ -222,6 +222,11 @@ public class DraggingAttachment : DraggableAttachment {
             if (exoError != null) Debug.LogWarning(exoError.Message);
             // unequip Attachment
             UIController.Instance.HangarScreen.PartsLayoutManager.DisplayAllPartsLayout(false, null);
+            // A part taken up from the inventory was never fitted: there is nothing to take off.
+            if (side == EquipSide.None) {
+                DestroyImmediate(gameObject);
+                return;
+            }
             UIController.Instance.HangarScreen.InventoryManager.CheckEquippedPart(Part.PlayerPartId);
 
             if (Part is WeaponAttachment) {

@@ -202,11 +202,16 @@ namespace Game.Tests
             Assert.Equal(back, ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(8).position);
             Assert.Null(inventory.GetWeaponAttachment(10601));
             Assert.Equal("3", Text("Canvas/TopBar/GunCap/Energy"));
+            GameObject ready = ui.TopBarController.GunCapControl.transform.Find("Ready").gameObject;
+            Assert.True(ready.activeSelf);
 
-            // The Sniper dropped on the full Back side: the warning, and it stays listed, not fitted.
+            // The Sniper dropped on the full Back side: the warning, and it stays listed, not fitted; nothing was taken off.
+            int count = GSServer.Sent.Count;
             cell = inventory.GetWeaponAttachment(10301);
             Commands.Drag(cell.gameObject, back.x - cell.position.x, back.y - cell.position.y);
             Assert.Equal("No room for Sniper on Back", warnings.Last());
+            Assert.DoesNotContain(GSServer.Sent.Skip(count), r => r.Key == "UPD_ATTACHMENT");
+            Assert.True(ready.activeSelf);
             Assert.NotNull(inventory.GetWeaponAttachment(10301));
             Assert.Null(ui.HangarScreen.PartsLayoutManager.GetEquippedTransform(7));
             Assert.Equal(EquipSide.None, GameMain.Instance.Player.GetAttachment(7).EquippedSide);
