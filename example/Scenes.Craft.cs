@@ -44,7 +44,11 @@ namespace Example
                 SwitchColor button = Switched(filter, list.transform);
                 Set(list, filter.ToLower() + "Filter", button.GetComponent<Button>());
                 Set(list, filter.ToLower() + "BtnColor", button);
+                var type = button.gameObject.AddComponent<CraftFilterTypeButton>();
+                Set(type, "filterType", System.Enum.Parse<CraftingView.FilterType>(filter));
+                Set(type, "button", button.GetComponent<Button>());
             }
+            Set(list, "filterBtns", list.GetComponentsInChildren<CraftFilterTypeButton>(true));
 
             Transform d = detail.transform;
             GameObject stats = Ui("Stats", d);

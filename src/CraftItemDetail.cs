@@ -140,11 +140,14 @@ public class CraftItemDetail : MonoBehaviour
 
         this.attachment = attachment;
 
-        // An unavailable requirement hides the craft button and the requirement list, and shows
-        // the warning message instead.
+        // An unavailable requirement hides the craft and buy buttons, the gem cost and the
+        // requirement list, and shows the warning message instead.
+        this.requirement = requirement;
         warningMsgObj.SetActive(!requirement.Available);
         craftButton.gameObject.SetActive(requirement.Available);
         requireRoot.gameObject.SetActive(requirement.Available);
+        buyNowBtn.gameObject.SetActive(false);
+        gemAreaObj.SetActive(false);
         if (requirement.Available)
         {
             // The craft button is usable when the requirement has no level lock, or when the
@@ -599,12 +602,13 @@ public class CraftItemDetail : MonoBehaviour
             int id = items[i].ID;
             int amount = items[i].Amount;
 
-            // A new material row is created only when the list has no row at this index yet.
-            // Earlier rows are reused.
-            if (id > 1000 && i >= reqItemList.Count)
+            // New material rows are created, hidden, until the list has a row at this index; a
+            // currency listed before keeps its index empty. Earlier rows are reused.
+            while (id > 1000 && i >= reqItemList.Count)
             {
                 prefabObject = Instantiate(requirePrefab, requireRoot);
                 prefabObject.transform.localScale = Vector3.one;
+                prefabObject.SetActive(false);
                 reqItemList.Add(prefabObject.GetComponent<MaterialItem>());
             }
 
@@ -666,16 +670,17 @@ public class CraftItemDetail : MonoBehaviour
             int amount = requirement.RequirementItmes[i].Amount;
 
             bool enough = false;
-            // Only currency entries refresh their row's enough state here. Item entries are
-            // evaluated but do not change any row.
+            // A currency entry has no material row: its gem cost turns white or red. An item entry
+            // refreshes its own row.
             if (id < 1000) //Currency
             {
                 enough = GameMain.Instance.Player.IsEnoughCurrency((CurrencyType)id, amount);
-                reqItemList[i].CheckEnough(enough);
+                gemAmountText.color = enough ? Color.white : Color.red;
             }
             else //Item from Inventory
             {
                 enough = GameMain.Instance.Player.IsEnoughItem(id, amount);
+                reqItemList[i].CheckEnough(enough);
             }
         }
     }

@@ -39,6 +39,7 @@ public class CraftItemList : MonoBehaviour
     [SerializeField]
     private SwitchColor modBtnColor = null;
 
+    [SerializeField]
     private CraftFilterTypeButton[] filterBtns = null;
 
     private List<EnhanceType> enhanceTypeList = null;
@@ -74,6 +75,11 @@ public class CraftItemList : MonoBehaviour
     private void OnDestroy()
     {
         craftItemDetail.OnCraftSuccess -= UpdateCraftItemOwn;
+        // The holder of the parked entries is a scene root of its own, so it goes with the list.
+        if (temporaryRoot != null)
+        {
+            Destroy(temporaryRoot.gameObject);
+        }
     }
 
     /// <summary>

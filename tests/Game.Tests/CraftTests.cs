@@ -55,6 +55,9 @@ namespace Game.Tests
             CraftItemList list = UIController.Instance.CraftView.CraftItemList;
             Assert.Equal(4, Field<List<CraftItem>>(list, "itemList").Count);
             Assert.Equal(2, Field<List<CraftItemType>>(list, "itemTypeList").Count);
+            // The tutorial's filter buttons.
+            Assert.Same(At(Screen + "CraftList/Armor").GetComponent<Button>(), list.GetFilterArmorBtn());
+            Assert.Same(At(Screen + "CraftList/Weapon").GetComponent<Button>(), list.GetFilterWeaponBtn());
         }
 
         [Fact]
@@ -102,6 +105,11 @@ namespace Game.Tests
         public void CraftingSendsOnlyWithEnoughAndRedrawsWhatIsOwned()
         {
             Craft();
+            // Metal and gems listed before a material (one row made so far): the material's row.
+            Entries()[2].GetRequirement().RequirementItmes = new[] { new CraftRequirementItem { ID = 1, Amount = 5 },
+                new CraftRequirementItem { ID = 2, Amount = 5 }, new CraftRequirementItem { ID = 40001, Amount = 1 } };
+            Select(2);
+            Assert.Equal(new[] { "x 1 <color=#aaff00ff>(10)</color>" }, Texts(Detail + "Requirements"));
             Select(1);
             int sent = GSServer.Sent.Count;
             Click(Detail + "Craft");
@@ -132,6 +140,12 @@ namespace Game.Tests
             Click(Detail + "BuyNow");
             Assert.Equal("Not Enough Currency!", Toast());
             Assert.Equal(sent + 2, GSServer.Sent.Count);
+
+            // An unavailable recipe after the gem-priced one: only the warning, no buy button or cost.
+            Entries()[0].GetRequirement().Available = false;
+            Select(0);
+            Assert.True(At(Detail + "Warning").activeSelf);
+            Assert.False(At(Detail + "BuyNow").activeSelf || At(Detail + "GemArea").activeSelf);
         }
 
         [Fact]
