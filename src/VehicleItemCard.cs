@@ -51,9 +51,10 @@ public class VehicleItemCard : MonoBehaviour
         this.vehicleNameText.text = mechData.Name;
         this.icon.sprite =
             UIController.Instance.GetStorageIcon(data.MechSetId);
-        // A zero or negative time leaves the promo untouched here, so a card reused from an
-        // earlier offer keeps whatever promo state it had.
+        // A zero or negative time closes the promo, so a card reused from an earlier offer does
+        // not keep its title and countdown.
         if (data.PromoTimeLeft <= 0) {
+            this.promo.ClosePromo();
             return;
         }
 

@@ -167,6 +167,11 @@ public class VehicleStorageDetail : MonoBehaviour {
 
 	public void ClearDetail ()
 	{
+		// A model still loading is cancelled with its loading indicator.
+		if (setupVehicleCoroutine != null)
+			StopCoroutine(setupVehicleCoroutine);
+		loadingCycleObj.SetActive(false);
+
 		if (vehicleModelTemp != null)
 			Destroy (vehicleModelTemp);
 
@@ -266,15 +271,16 @@ public class VehicleStorageDetail : MonoBehaviour {
 			int id = requirements[i].ID;
 			int amount = requirements[i].Amount;
 
-			// A material slot is created only when the pool has fewer entries than the requirement
-			// index, so slot i always matches requirement i.
+			// Material slots are created, hidden, while the pool has no entry at the requirement
+			// index, so slot i always matches requirement i, also after a currency.
 			if (id > 1000)
 			{
-				if (i >= requirementItemList.Count)
+				while (i >= requirementItemList.Count)
 				{
 					var obj = GameObject.Instantiate(requireItemPrefab, requireItemRoot) as GameObject;
 
 					obj.transform.localScale = Vector3.one; // UI scales are crazy
+					obj.SetActive(false);
 					requirementItemList.Add(obj.GetComponent<MaterialItem>());
 				}
 			}
@@ -338,6 +344,8 @@ public class VehicleStorageDetail : MonoBehaviour {
 		trashcanBtn.gameObject.SetActive(isStorage);
 		chooseBtn.gameObject.SetActive(isStorage);
 		purchaseBtn.gameObject.SetActive(!isStorage);
+		// The shop's gem-priced vehicles show it again through SetupMaterials.
+		buyNowBtn.gameObject.SetActive(false);
 	}
 
 	void PreviewModel ()
@@ -369,12 +377,16 @@ public class VehicleStorageDetail : MonoBehaviour {
 
 	void ClickPreviewGrid ()
 	{
+		if (vehiclePartId == -1) return;
+
 		isModelPreview = false;
 		
 		CheckVehicleInfoTab(false);
-		// Switching to the grid cancels any model still loading and removes the current one.
+		// Switching to the grid cancels any model still loading, with its loading indicator, and
+		// removes the current one.
 		if (setupVehicleCoroutine != null)
 			StopCoroutine(setupVehicleCoroutine);
+		loadingCycleObj.SetActive(false);
 
 		if (vehicleModelTemp != null)
 			Destroy(vehicleModelTemp);

@@ -26,6 +26,7 @@ namespace Game.Tests
         [Fact]
         public void TheStorageShowsOwnedVehiclesWithTheirStatsAndChoosesAndSellsThem()
         {
+            Answers(a => a["VEHICLE_SHOP_LIST"]["scriptData"]["Shop"] = new Newtonsoft.Json.Linq.JArray());
             Storage();
             // The owned vehicles, the first selected: its stats, its model with the parts on the arms.
             Assert.Equal(new[] { "Rrex", "Titan" }, Cards().Select(c => Field<Text>(c, "vehicleNameText").text));
@@ -55,12 +56,17 @@ namespace Game.Tests
             Frames(10);
             Assert.Equal(new[] { "Metal", "x 300", "Scrap Metal", "x 3" }, At("Canvas/ItemAcquiredLayer/ItemAcquired/Window/RewardList").GetComponentsInChildren<Text>().Select(t => t.text));
             Assert.Equal(new[] { "Titan" }, Cards().Select(c => Field<Text>(c, "vehicleNameText").text));
+            // An empty shop selects no vehicle: the grid tab does nothing.
+            Commands.Click(At("Canvas/VehicleStorage/List/ShopTab"));
+            Commands.Click(At(Detail + "PreviewGrid"));
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
         }
 
         [Fact]
         public void TheShopLocksByLevelShowsThePromoPriceAndBuysOnlyWhatThePlayerCanPay()
         {
+            // Viper's metal comes before its materials.
+            Answers(a => ((Newtonsoft.Json.Linq.JArray)a["VEHICLE_SHOP_LIST"]["scriptData"]["Shop"][2]["Requirement"]).AddFirst(Newtonsoft.Json.Linq.JObject.Parse("{ID: 1, Amount: 100}")));
             Storage();
             Commands.Click(At("Canvas/VehicleStorage/List/ShopTab"));
             VehicleItemCard[] cards = Cards();
@@ -80,9 +86,16 @@ namespace Game.Tests
             Assert.Equal("6", Text(Detail + "PurchaseMask/RequireLv"));
             GameMain.Instance.Player.Level = 6;
             Commands.Click(cards[2].gameObject);
+            Assert.Equal(2, Texts(Detail + "Requirements/Items").Length);
             Commands.Click(At(Detail + "Purchase"));
             Assert.Equal("Not Enough Material", Text("Canvas/FadeOut/Toast/Message"));
             Assert.Equal(count, GSServer.Sent.Count);
+            // The storage after the gem-priced Rrex: no buy button.
+            Commands.Click(cards[0].gameObject);
+            Commands.Click(At("Canvas/VehicleStorage/List/StorageTab"));
+            Assert.False(At(Detail + "BuyNow").activeSelf);
+            Commands.Click(At("Canvas/VehicleStorage/List/ShopTab"));
+            cards = Cards();
 
             GameMain.Instance.Player.Gems = 100;
             Commands.Click(cards[0].gameObject);
