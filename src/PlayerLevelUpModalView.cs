@@ -41,9 +41,10 @@ public class PlayerLevelUpModalView : ModalBackEvent
         newLevelText.text = newLevel.ToString();
         this.level = newLevel;
         // Zeros stay on screen until the rewards arrive. They remain if no matching reward comes
-        // back.
+        // back, and an earlier level's rewards are forgotten.
         metalAmountText.text = strZero;
         tokenAmountText.text = strZero;
+        rewards = null;
 
         GameSparksManager.Instance.ReceiveLevelUpReward(SetRewards);
 
