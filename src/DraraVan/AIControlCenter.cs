@@ -18,6 +18,7 @@ namespace DraraVan
         public static AIControlCenter Instance;
         public Dictionary<string, GameObject> GeneratedAIEntities = new Dictionary<string, GameObject>();
         public Dictionary<string, Pilot> AIPilots = new Dictionary<string, Pilot>();
+        private int generatedTeamCount;
 
         public bool IsAllNPCsGenerated
         {
@@ -170,10 +171,10 @@ namespace DraraVan
                 yield break;
             foreach (var info in AIPilots.Values)
             {
+                // A pilot without an entity (not yet spawned, or removed before) is passed over.
                 if (GeneratedAIEntities.ContainsKey(info.PilotId) == false)
                 {
-                    disable = true;
-                    break;
+                    continue;
                 }
                 if (info.TeamSetup.Team == team && info.TeamSetup.SpawnPointIndex == spawnIndex)
                 {
@@ -259,9 +260,9 @@ namespace DraraVan
                 yield return new WaitForSeconds(UnityEngine.Random.Range(1, 4));
             }
 
-            // The completion flag is set only from the team 1 coroutine. The room property shares
-            // it with the other clients.
-            if (team == 1)
+            // The completion flag is set by whichever team's coroutine finishes second. The room
+            // property shares it with the other clients.
+            if (++generatedTeamCount == 2)
             {
                 IsAllNPCsGenerated = true;
                 PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "IsGeneratedAllNPCs", 1 } });

@@ -154,6 +154,11 @@ namespace Game.Tests
             Assert.Equal(8, center.GeneratedAIEntities.Count);
             Assert.Equal(4, ExobotBattleControl.Instance.TeamCtrl.TeamMechs[1].Length);
             Assert.False(MatchmakingControl.Instance.PlayerMechs.ContainsKey(removedPilot));
+            // A second removal passes over the pilot removed before.
+            GameObject last = AIAt(1, 4);
+            center.ForceRemoveAIEntity(1, 4);
+            Frames(1);
+            Assert.True(last == null);
 
             // Only the master runs the AI.
             GameObject bot = AIAt(0, 1);
@@ -163,6 +168,18 @@ namespace Game.Tests
             center.OnMasterClientSwitched(PhotonNetwork.player);
             Assert.True(bot.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
             Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void TheAIsCountAsAllGeneratedOnlyOnceBothTeamsAreFilled()
+        {
+            // Four other players on team 1 leave it one free place, team 0 four.
+            Search();
+            for (int i = 0; i < 4; i++)
+                TeamControl.AddToTeam(ref MatchmakingControl.Instance.Team, new Pilot { PilotId = "other-" + i }, 1, i);
+            for (int i = 0; i < 900 && !(AIControlCenter.Instance?.IsAllNPCsGenerated ?? false); i++)
+                Frames(1);
+            Assert.Equal(5, AIControlCenter.Instance.AIPilots.Count);
         }
 
         [Fact]
