@@ -86,11 +86,13 @@ namespace DraraVan
 					}
 
 					cameraCtrl.RotationTilt = Quaternion.Slerp(cameraCtrl.RotationTilt, Quaternion.identity, 1.5f * Time.deltaTime);
-					timePassthroughForNoTarget = 0;
 				}
 
 				return;
 			}
+
+			// A target found restarts the count of time without one.
+			timePassthroughForNoTarget = 0;
 
 			if (previousTarget != Target)
 		    {

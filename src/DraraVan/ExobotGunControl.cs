@@ -332,7 +332,7 @@ namespace DraraVan
                     Aim.Position = exoPart.transform.position;
                     if (box != null)
                     {
-                        exoPart.transform.TransformDirection(box.center);
+                        Aim.Position += exoPart.transform.TransformDirection(box.center);
                     }
                 }
 

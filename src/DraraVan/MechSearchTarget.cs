@@ -70,8 +70,8 @@ namespace DraraVan
             }
 
             // The integer Range excludes exoPartCount, so only slots filled during this call are
-            // chosen.
-            return availableStatus[Random.Range(0, exoPartCount)];
+            // chosen; with no live part there is none.
+            return exoPartCount == 0 ? null : availableStatus[Random.Range(0, exoPartCount)];
         }
 
         private Transform GetNearestTargetableTarget(Targetable[] targets, bool baseOnCamera, bool ignoreDot)
@@ -92,9 +92,9 @@ namespace DraraVan
             Vector3 currentPos = mechRoot.position;
 
             float nearestDistance = float.MaxValue;
-            // Starts below -1, the smallest possible dot product, so the first valid target always
-            // wins.
-            float maxDot = -1.1f;
+            // Starts below -100, the smallest possible dot product scaled to percent below, so the
+            // first valid target always wins.
+            float maxDot = -101f;
             for (int i = 0; i < targetsCount; i++)
             {
                 if (targets[i].IsActive == false || targets[i].enabled == false || targets[i].gameObject.activeSelf == false) continue;
