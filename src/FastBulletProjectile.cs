@@ -74,8 +74,9 @@ public class FastBulletProjectile : BulletProjectile {
             if (isImpactFXSpawned == false) {
                 if (isHit) {
                     if (hit.transform == null) {
-                        // Returns without advancing the timer, so the bullet stays in place until
-                        // the hit transform is valid again.
+                        // The target is gone: from the next frame the shot counts as a miss, so the
+                        // bullet whiffs and goes back to the pool.
+                        isHit = false;
                         return;
                     }
 

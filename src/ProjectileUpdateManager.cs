@@ -52,10 +52,11 @@ public class ProjectileUpdateManager : MonoBehaviour {
         {
             failedCount++;
             // Gives up after updateLength - 1 consecutive occupied slots, and the update is then
-            // never scheduled.
+            // never scheduled; the next schedule counts afresh.
             if (failedCount >= failedCountIndex)
             {
                 Debug.LogError("Out of managed update pool, increase updateLength to solve this.");
+                failedCount = 0;
                 return;
             }
             UpdateIndex();

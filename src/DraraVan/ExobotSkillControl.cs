@@ -67,7 +67,7 @@ namespace DraraVan
             for (float i = 0; i < 600; i++)
             {
                 float index = i / 10f;
-                timerString.Add(index, index.ToString("00.0"));
+                timerString[index] = index.ToString("00.0");
             }
 
             if (UICastButton == null)

@@ -195,9 +195,10 @@ namespace TurboSquad
 
             for (int i = 0; i < partRenderer.Length; ++i)
             {
-                // Renderer.materials returns a copy, so the array is assigned back after editing.
-                Material[] materials = instanceRenderers[i].materials;
-                Material[] materialSource = partRenderer[i].materials;
+                // Renderer.sharedMaterials returns a copy of the array without copying the
+                // materials themselves, so the array is assigned back after editing.
+                Material[] materials = instanceRenderers[i].sharedMaterials;
+                Material[] materialSource = partRenderer[i].sharedMaterials;
 
                 for (int j = 0; j < materialSource.Length; ++j)
                 {
@@ -208,7 +209,7 @@ namespace TurboSquad
 
                     materials[j] = materialPool[materialSource[j].name];
                 }
-                instanceRenderers[i].materials = materials;
+                instanceRenderers[i].sharedMaterials = materials;
             }
         }
     }

@@ -83,6 +83,17 @@ namespace UnityEngine
             set => m_Materials = new[] { value };
         }
 
+        /// <summary>A copy of the array of the materials as they are, shared with other renderers; assign it back to change them.</summary>
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_Materials.Clone();
+            set
+            {
+                m_Materials = (Material[])value.Clone();
+                instanced = false;
+            }
+        }
+
         /// <summary>A copy of the array of this renderer's own material copies; assign it back to change them.</summary>
         public Material[] materials
         {

@@ -55,6 +55,11 @@ namespace Game.Tests
             // Locked on: a part is aimed at, the rifle reaches it and fires (the distance shown follows the target from 900).
             Assert.True(guns.Aim.IsOnAttachment);
             Assert.Contains(front.GetComponent<MechInfo>().MechStatus.Skip(1), part => part.transform.position == guns.Aim.Position);
+            // A part whose collider is off its pivot: the aim sits on the collider's centre.
+            Transform aimed = front.GetComponent<MechInfo>().MechStatus.Skip(1).First(part => part.transform.position == guns.Aim.Position).transform;
+            aimed.GetComponent<BoxCollider>().center = new Vector3(0, 2, 0);
+            Frames(1);
+            Assert.True(guns.Aim.Position == aimed.position + aimed.TransformDirection(new Vector3(0, 2, 0)));
             Assert.True(Commands.Find(RangeAssistant + "/In Range").activeSelf);
             Assert.Equal("280m", Commands.Find(RangeAssistant + "/Distance").GetComponent<Text>().text);
             Assert.True(Gun<Rifle>(mech).CurrentAmmo < 30);
@@ -75,6 +80,10 @@ namespace Game.Tests
             Assert.Null(HUDNavigationSystem.Instance.CurrentTarget);
             Assert.True(Tilt() < tilt);
             Assert.False(guns.Aim.IsOnAttachment);
+            // Still without a target, the camera keeps levelling: more than half the tilt left goes within 1 s.
+            float left = Tilt();
+            EngineHost.Run(1, Commands.FrameTime);
+            Assert.True(Tilt() < left / 2);
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -108,6 +117,10 @@ namespace Game.Tests
             Assert.Same(enemies[1], aim.Target);
             Place(mech, (100, 50), (300, -45));
             Assert.Null(aim.Target);
+            // A search all round within 500 also takes a mech behind: the one nearest the facing.
+            var search = mech.GetComponentInChildren<MechSearchTarget>();
+            Place(mech, (300, 180), (200, 170));
+            Assert.Same(enemies[1], search.GetNearestTargetableByAngle(180f, 500f, true, false));
 
             // A cloaked mech is passed over until its skill ends; the player's own cloak holds its auto fire.
             Place(mech, (200, 1), (120, 8));
@@ -384,6 +397,12 @@ namespace Game.Tests
             Assert.True(bullet.transform.Find("Trail").GetComponent<Renderer>().material.color.a < 1);
             Frames(5);
             Assert.False(bullet.gameObject.activeSelf);
+
+            // The part it aimed at goes while it flies: it whiffs and goes back to the pool all the same.
+            bullet = NextBullet(rifle);
+            Object.Destroy(Field<RaycastHit>(bullet, "hit").collider.gameObject);
+            Frames(Mathf.CeilToInt(bullet.LifeTime * 30) + 9);
+            Assert.False(bullet.gameObject.activeSelf);
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -449,6 +468,11 @@ namespace Game.Tests
             Assert.All(counters.Skip(1).Take(511), c => Assert.Equal(2, c.Updates));
             Assert.Equal((0, 0), (counters[0].Updates, counters[512].Updates));
             Assert.Equal(new[] { "Out of managed update pool, increase updateLength to solve this." }, EngineHost.Errors);
+            // The freed slot takes the next one.
+            var late = new Counter { UpdateEntityID = -600 };
+            manager.Schedule(late);
+            Frames(1);
+            Assert.Equal(1, late.Updates);
         }
     }
 }

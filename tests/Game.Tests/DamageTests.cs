@@ -217,6 +217,9 @@ namespace Game.Tests
             Assert.False(charge.IsUsing);
             Frames(2);
             Assert.True(charge.IsUsing);
+            // Set up once more for the same mech: the button is ready again.
+            skillControl.SetupSkill(MatchmakingControl.Instance.PlayerMechs[BattleFlowTests.Pilot][1], true);
+            Assert.True(button.GetComponent<Button>().interactable);
 
             // An AI's agent is off while it charges (0.3 s after the call): back once it lands, or after 7 s off the ground.
             GameObject brute = BattleFlowTests.AIAt(1, 0);
