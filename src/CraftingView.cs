@@ -85,7 +85,7 @@ public class CraftingView : ScreenBase
 		for (int i = 0; i < childPanelCount; i++) {
             uGUIPanelManager.uGUIManager.instance.SetPanelStateInst(strChildNames[i], uGUIPanelManager.PanelState.Show, true,false,false);
         }
-		UICameraBgController.Instance.EnableBackgound(UICameraBgType.CraftDetail);
+		UICameraBgController.Instance.EnableBackground(UICameraBgType.CraftDetail);
 		// Opening always resets to the weapon filter, whatever filter was active before closing.
 		currentType = FilterType.Weapon;
 		FilterAttachmentList();

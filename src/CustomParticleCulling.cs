@@ -29,7 +29,7 @@ public class CustomParticleCulling : MonoBehaviour
     /// The sphere is placed once, at the viewer position of the first call; later calls only
     /// re-enable the group and do not move it.
     /// </summary>
-    public void SetCulllingGroup(Transform viewer) {
+    public void SetCullingGroup(Transform viewer) {
         if (m_CullingGroup == null)
         {
             m_CullingGroup = new CullingGroup();

@@ -40,11 +40,11 @@ public class DraggingAttachment : DraggableAttachment {
     /// keeps a destroyed view alive.
     /// </summary>
     private void Start() {
-        GameMain.Instance.Player.PlayerUpgrade.OnUpgradeAttachmentSeccess += UpgradeCompletedEvent;
+        GameMain.Instance.Player.PlayerUpgrade.OnUpgradeAttachmentSuccess += UpgradeCompletedEvent;
     }
 
     private void OnDestroy() {
-        GameMain.Instance.Player.PlayerUpgrade.OnUpgradeAttachmentSeccess -= UpgradeCompletedEvent;
+        GameMain.Instance.Player.PlayerUpgrade.OnUpgradeAttachmentSuccess -= UpgradeCompletedEvent;
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ public class EnhancedAnim : MonoBehaviour {
         } else {
             if (infoList.Count <= 0) CreateInfo();
 
-            infoList[0].SetupsingleInfo(list[0].Type, list[0].Value);
+            infoList[0].SetupSingleInfo(list[0].Type, list[0].Value);
         }
 
         gameObject.SetActive(true);

@@ -18,7 +18,7 @@ public class EnhancedInfo : MonoBehaviour {
         tweenPos.OnFinished.AddListener(OnFinishedCB);
     }
 
-    public void SetupsingleInfo(string type, float value) {
+    public void SetupSingleInfo(string type, float value) {
         tweenPos.enabled = false;
         icon.sprite      = UIController.Instance.GetAttachmentPropertyIcon(type.ToLower());
 

@@ -312,7 +312,7 @@ public class EquippableGrids : MonoBehaviour
         gridParent.localPosition = originParentPos;
     }
 
-    private void SetGridState(Image image, GridState state, bool ingnorePendingToUse = false)
+    private void SetGridState(Image image, GridState state, bool ignorePendingToUse = false)
     {
         // Hides rather than destroys, so the slot can show again on a later state change.
         if (state == GridState.NotExist)
@@ -336,7 +336,7 @@ public class EquippableGrids : MonoBehaviour
         else if (state == GridState.PendingToUse)
         {
             // Only previews colour PendingToUse green; Setup and HideEquippable pass true.
-            if (ingnorePendingToUse)
+            if (ignorePendingToUse)
             {
                 image.color = defaultColor;
             }

@@ -72,7 +72,7 @@ public class GameMain : MonoBehaviour {
         yield return StartCoroutine(ExoAssetControl.Instance.CheckForUpdates());
 
         // Reloads the cache when it is out of date or empty.
-        if (!ExoAssetControl.Instance.IsUpdateToDate || !ExoAssetControl.Instance.IsDataCached) {
+        if (!ExoAssetControl.Instance.IsUpToDate || !ExoAssetControl.Instance.IsDataCached) {
             LoadingMessage.text = "LOADING DATA...";
             yield return StartCoroutine(ExoAssetControl.Instance.LoadDataToCache());    
         }

@@ -37,7 +37,7 @@ public class ThrusterParticleControl : MonoBehaviour {
         }
     }
 
-    public void SetTrusterPower(float leftThrusterPower, float rightThrusterPower) {
+    public void SetThrusterPower(float leftThrusterPower, float rightThrusterPower) {
         for (int i = 0; i < trusterInfos.Length; i++) {
             SetPower(trusterInfos[i].LeftThrusterParticles, LeftThrusterOriginalSize[i], leftThrusterPower);
             SetPower(trusterInfos[i].RightThrusterParticles, RightThrusterOriginalSize[i], rightThrusterPower);

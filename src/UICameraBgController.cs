@@ -19,7 +19,7 @@ public class UICameraBgController : MonoBehaviour
             Instance = null;
     }
 
-    public void EnableBackgound(UICameraBgType type)
+    public void EnableBackground(UICameraBgType type)
     {
         Show((int)type);
     }

@@ -122,7 +122,7 @@ public class VehicleStorageDetail : MonoBehaviour {
 			// shop uses 160 to leave room for it.
 			propertyRect.offsetMin = new Vector2 (propertyRect.rect.xMin, 80);
 
-			UICameraBgController.Instance.EnableBackgound(UICameraBgType.VehicleStorage);
+			UICameraBgController.Instance.EnableBackground(UICameraBgType.VehicleStorage);
 		}
 		else
 		{
@@ -130,7 +130,7 @@ public class VehicleStorageDetail : MonoBehaviour {
 			requireItemRoot.parent.gameObject.SetActive(true);
 			propertyRect.offsetMin = new Vector2 (propertyRect.rect.xMin, 160);
 
-			UICameraBgController.Instance.EnableBackgound(UICameraBgType.VehicleShop);
+			UICameraBgController.Instance.EnableBackground(UICameraBgType.VehicleShop);
 		}
 	}
 

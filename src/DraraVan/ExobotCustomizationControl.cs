@@ -64,7 +64,7 @@ namespace DraraVan
             MechArmsSetup armsSetup = body.GetComponent<MechArmsSetup>();
             mechInfo.SpineNode = armsSetup.Spine;
             foreach (CustomParticleCulling culling in body.GetComponentsInChildren<CustomParticleCulling>())
-                culling.SetCulllingGroup(transform);
+                culling.SetCullingGroup(transform);
 
             // The builder adds the parts' armour to the vehicle's, so a rebuilt mech starts from the vehicle's own.
             mech.Vehicle.CalculateStats();

@@ -99,7 +99,7 @@ namespace DraraVan
 
             // Any running cooldown is stopped but isCoolDown was already cleared, so setting up
             // again gives a ready skill.
-            StartCoroutine(ActivitySkillButton());
+            StartCoroutine(ActivateSkillButton());
             if (cooldownCoroutine != null)
             {
                 StopCoroutine(cooldownCoroutine);
@@ -209,7 +209,7 @@ namespace DraraVan
             cooldownCoroutine = StartCoroutine(CooldownSkill());
         }
 
-        private IEnumerator ActivitySkillButton()
+        private IEnumerator ActivateSkillButton()
         {
             while (!MatchmakingControl.Instance.IsGameStarted)
             {

@@ -21,7 +21,7 @@ namespace DraraVan
         private void Update()
         {
             float power = agent.velocity.magnitude / agent.speed;
-            thrusters.SetTrusterPower(power, power);
+            thrusters.SetThrusterPower(power, power);
         }
     }
 }

@@ -157,7 +157,7 @@ namespace DraraVan
             // count.
             if (is2D == true) forward = Vector3.Scale(standard.forward, noUpVector);
 
-            T smallestAngelTarget = default(T);
+            T smallestAngleTarget = default(T);
             // Starts above 180, the largest value Vector3.Angle can return.
             float smallestAngle = 181f;
             int arrayIndex = 0;
@@ -191,7 +191,7 @@ namespace DraraVan
                     if (angle < smallestAngle)
                     {
                         smallestAngle = angle;
-                        smallestAngelTarget = targets[i];
+                        smallestAngleTarget = targets[i];
                     } 
                 }
             }
@@ -200,7 +200,7 @@ namespace DraraVan
 
             if (returnSmallestOnly)
             {
-                nearOnly = new T[] { smallestAngelTarget };
+                nearOnly = new T[] { smallestAngleTarget };
             }
             else
             {

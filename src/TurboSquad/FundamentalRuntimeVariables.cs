@@ -45,7 +45,7 @@ namespace TurboSquad
 			value = ts.Seconds;
 			if (value > 0 && unitCount < length)
 			{
-				result += string.Format(Constants.TimeUnitFormat.ScenodUnit, value.ToString());
+				result += string.Format(Constants.TimeUnitFormat.SecondUnit, value.ToString());
 				unitCount++;
 			}
 
@@ -209,14 +209,14 @@ namespace TurboSquad
 			/// Only the seconds unit has no trailing space, so a composed time string ends cleanly
 			/// when seconds are present.
 			/// </summary>
-			public const string ScenodUnit = "{0}S";
+			public const string SecondUnit = "{0}S";
 			public const string MinUnit = "{0}M ";
 			public const string HourUnit = "{0}H ";
 			public const string DayUnit = "{0}D ";
 		}
 		public struct Unit
 		{
-			public const string ScenodUnit = "s";
+			public const string SecondUnit = "s";
 			public const string FireRateUnit = " rpm";
 			public const string PercentUnit = "%";
 		}

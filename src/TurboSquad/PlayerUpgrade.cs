@@ -4,10 +4,10 @@ using System.Linq;
 
 namespace TurboSquad
 {
-    /// <summary>The player's part upgrades under way, one slot each; OnUpgradeAttachmentSeccess tells the views when one is done.</summary>
+    /// <summary>The player's part upgrades under way, one slot each; OnUpgradeAttachmentSuccess tells the views when one is done.</summary>
     public class PlayerUpgrade
     {
-        public event Action<int> OnUpgradeAttachmentSeccess;
+        public event Action<int> OnUpgradeAttachmentSuccess;
 
         public List<UpgradeSlotInfo> UpgradeSlots = new List<UpgradeSlotInfo>();
 

@@ -28,7 +28,7 @@ namespace Util
             public string[] Bundles;
         }
 
-        public bool IsUpdateToDate { get; private set; }
+        public bool IsUpToDate { get; private set; }
         public bool IsDataCached => cache.Count > 0;
 
         /// <summary>The first one stays (it is kept with GameMain across scenes).</summary>
@@ -41,7 +41,7 @@ namespace Util
         public IEnumerator CheckForUpdates()
         {
             manifest = JsonConvert.DeserializeObject<Manifest>(File.ReadAllText(Constants.AssetBundleManifestPath));
-            IsUpdateToDate = PlayerPrefs.GetString(Constants.PlayerPrefsKey.AssetBundleManifestCRC, "") == manifest.CRC;
+            IsUpToDate = PlayerPrefs.GetString(Constants.PlayerPrefsKey.AssetBundleManifestCRC, "") == manifest.CRC;
             yield return null;
         }
 
@@ -55,7 +55,7 @@ namespace Util
                 yield return null;
             }
             PlayerPrefs.SetString(Constants.PlayerPrefsKey.AssetBundleManifestCRC, manifest.CRC);
-            IsUpdateToDate = true;
+            IsUpToDate = true;
         }
 
         /// <summary>A new object read from the cached data, or default when the bundle has no such asset.</summary>
