@@ -62,8 +62,8 @@ public class DraggingAttachment : DraggableAttachment {
 
         // The icon offset comes from the largest X/Y plus the smallest (zero or negative) X/Y. For
         // grids spanning X -1..2 and Y 0..1 the icon sits at (1 * 31.5, 1 * 31.5).
-        int exoWidth  = part.Grids.Max(x => x.X);
-        int exoHeight = part.Grids.Max(y => y.Y);
+        int maxX = part.Grids.Max(x => x.X);
+        int maxY = part.Grids.Max(y => y.Y);
 
         // Starting at 0 means minX/minY only ever move into negatives; a footprint with
         // all-positive cells keeps a zero minimum.
@@ -84,7 +84,7 @@ public class DraggingAttachment : DraggableAttachment {
         orthoIcon.sprite = icon;
         orthoIcon.color  = Color.white;
         orthoIcon.SetNativeSize();
-        orthoIcon.transform.localPosition = new Vector3((exoWidth + minX) * orthoUnit, (exoHeight + minY) * orthoUnit);
+        orthoIcon.transform.localPosition = new Vector3((maxX + minX) * orthoUnit, (maxY + minY) * orthoUnit);
 
 
         // Buff cells are rebuilt only for enhancers, and the old ones are destroyed first so
@@ -93,13 +93,13 @@ public class DraggingAttachment : DraggableAttachment {
             ClearBuffGrid();
             EnableAreaBuff(enableAreaBuff);
             EnableEnhancedInfo(enableAreaBuff);
-            var enhanceds = ((AttachmentEnhancer) Part).EnhanceGrids;
+            var enhanceGrids = ((AttachmentEnhancer) Part).EnhanceGrids;
 
-            for (int i = 0; i < enhanceds.Length; i++) {
+            for (int i = 0; i < enhanceGrids.Length; i++) {
                 var areaBuff = Instantiate(areaBuffPrefab);
                 areaBuff.transform.SetParent(buffParent);
                 areaBuff.transform.localScale    = Vector3.one;
-                areaBuff.transform.localPosition = new Vector3(enhanceds[i].X * unit, enhanceds[i].Y * unit);
+                areaBuff.transform.localPosition = new Vector3(enhanceGrids[i].X * unit, enhanceGrids[i].Y * unit);
             }
         }
 
@@ -305,17 +305,17 @@ public class DraggingAttachment : DraggableAttachment {
 
             for (int i = 0; i < attachments.Length; i++) {
                 var hasEnhanced = false;
-                var s           = attachments[i];
+                var enhancedAttachment = attachments[i];
 
                 // Only real bonuses count here. Note that a lower reload time is a bonus, so
                 // ReloadTime is tested for below zero.
-                if (s.EnhancedValue.Armor > 0f || s.EnhancedValue.Power > 0 || s.EnhancedValue.ReloadTime < 0 ||
-                    s.EnhancedValue.Ammo > 0) {
+                if (enhancedAttachment.EnhancedValue.Armor > 0f || enhancedAttachment.EnhancedValue.Power > 0 || enhancedAttachment.EnhancedValue.ReloadTime < 0 ||
+                    enhancedAttachment.EnhancedValue.Ammo > 0) {
                     hasEnhanced = true;
                 }
 
                 if (hasEnhanced) {
-                    var equippedTF = UIController.Instance.HangarScreen.PartsLayoutManager.GetEquippedTransform(s.PlayerPartId);
+                    var equippedTF = UIController.Instance.HangarScreen.PartsLayoutManager.GetEquippedTransform(enhancedAttachment.PlayerPartId);
 
                     // Enhanced parts with no equipped view on the layout are skipped.
                     if (equippedTF == null) continue;
@@ -334,7 +334,7 @@ public class DraggingAttachment : DraggableAttachment {
                     }
 
                     enhancedAnims[count].transform.position = equippedTF.position;
-                    enhancedAnims[count].ShowEnhancedInfo(s.EnhancedValue);
+                    enhancedAnims[count].ShowEnhancedInfo(enhancedAttachment.EnhancedValue);
                     count += 1;
                 }
             }

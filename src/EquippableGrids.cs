@@ -265,7 +265,7 @@ public class EquippableGrids : MonoBehaviour
 
         // Reverse lookup by image reference, scanning every cell, since the dictionary maps axis
         // to image only.
-        var short_1 = imageList[0];
+        var nearestImage = imageList[0];
         for (int x = 0; x < originState.GetLength(0); x++)
         {
             for (int y = 0; y < originState.GetLength(1); y++)
@@ -273,7 +273,7 @@ public class EquippableGrids : MonoBehaviour
                 var axis = new GridAxis(x, y);
                 if (gridDict.ContainsKey(axis))
                 {
-                    if (gridDict[axis] == short_1)
+                    if (gridDict[axis] == nearestImage)
                     {
                         return axis;
                     }

@@ -33,16 +33,16 @@ public class FastBulletProjectile : BulletProjectile {
             if (hit.transform.gameObject.layer == playerDefaultLayer) //hit 到的目標是玩家
             {
                 MechInfo mechInfo = hit.transform.GetComponent<MechInfo>();
-                Vector3 NPCVel;
+                Vector3 mechVelocity;
                 if (mechInfo.IsNPC) {
-                    NPCVel = mechInfo.GetComponent<NavMeshAgent>().velocity;
+                    mechVelocity = mechInfo.GetComponent<NavMeshAgent>().velocity;
                 } else {
-                    NPCVel = mechInfo.GetComponent<Rigidbody>().velocity;
+                    mechVelocity = mechInfo.GetComponent<Rigidbody>().velocity;
                 }
                 
                 //如果玩家的moving dir 跟 bullet moving dir 同向(八字在20度內), 給予額外的判定距離
                 Vector3 targetDir = bulletDir;
-                Vector3 targetVel = NPCVel;
+                Vector3 targetVel = mechVelocity;
                 targetVel.y = 0;
                 targetDir.y = 0;
 
@@ -51,7 +51,7 @@ public class FastBulletProjectile : BulletProjectile {
                 // extra allowance for its travel during flight.
                 if (Vector3.Angle(targetVel, targetDir) <= 20f)
                 {
-                    Vector3 extendDis = NPCVel * LifeTime; //target 前進的量
+                    Vector3 extendDis = mechVelocity * LifeTime; //target 前進的量
                     extendCheckDistanceSqr = extendDis.sqrMagnitude;
                     
                     // Example: hitDis 60, target travel 10, Range 60 gives 3600 + 100 > 3600, so

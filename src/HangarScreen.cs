@@ -138,8 +138,8 @@ public class HangarScreen : ScreenBase
     {
         if (keyword == "Mod")
         {
-            Transform transform = InventoryManager.GetModAttachment();
-            if (transform == null)
+            Transform target = InventoryManager.GetModAttachment();
+            if (target == null)
             {
                 // A missing target ends the tutorial instead of pointing at nothing.
                 if (TutorialController.Instance != null)
@@ -148,12 +148,12 @@ public class HangarScreen : ScreenBase
                 }
                 return null;
             }
-            return transform;
+            return target;
         }
         else if (keyword == "Shield")
         {
-            Transform transform = InventoryManager.GetShieldAttachment();
-            if (transform == null)
+            Transform target = InventoryManager.GetShieldAttachment();
+            if (target == null)
             {
                 if (TutorialController.Instance != null)
                 {
@@ -161,13 +161,13 @@ public class HangarScreen : ScreenBase
                 }
                 return null;
             }
-            return transform;
+            return target;
         }
         else if (keyword == "Weapon;10202")
         {
             int itemID = int.Parse(keyword.Split(';')[1]);
-            Transform transform = InventoryManager.GetWeaponAttachment(itemID);
-            if (transform == null)
+            Transform target = InventoryManager.GetWeaponAttachment(itemID);
+            if (target == null)
             {
                 if (TutorialController.Instance != null)
                 {
@@ -175,7 +175,7 @@ public class HangarScreen : ScreenBase
                 }
                 return null;
             }
-            return transform;
+            return target;
         }
         else if (keyword == "UnequipGun;10101")
         {
@@ -184,14 +184,14 @@ public class HangarScreen : ScreenBase
         }
         else if (keyword == "Grid;1;1_0" || keyword == "Grid;1;1_1" || keyword == "Grid;4;1_0")
         {
-            string[] words_1 = keyword.Split(';');
-            string[] words_2 = words_1[2].Split('_');
+            string[] keywordParts = keyword.Split(';');
+            string[] axisParts = keywordParts[2].Split('_');
 
             // Format "Grid;side;x_y", e.g. "Grid;1;1_0" means side 1, x 1, y 0.
-            EquipSide side = (EquipSide)int.Parse(words_1[1]);
-            GridAxis gridAxis = new GridAxis(int.Parse(words_2[0]), int.Parse(words_2[1]));
-            Transform transform = PartsLayoutManager.GetEquipModGridPos(side, gridAxis);
-            if (transform == null)
+            EquipSide side = (EquipSide)int.Parse(keywordParts[1]);
+            GridAxis gridAxis = new GridAxis(int.Parse(axisParts[0]), int.Parse(axisParts[1]));
+            Transform target = PartsLayoutManager.GetEquipModGridPos(side, gridAxis);
+            if (target == null)
             {
                 if (TutorialController.Instance != null)
                 {
@@ -199,7 +199,7 @@ public class HangarScreen : ScreenBase
                 }
                 return null;
             }
-            return transform;
+            return target;
         }
         else if (keyword == "TopBackBtn")
         {

@@ -12,13 +12,13 @@ public class ProjectileUpdateManager : MonoBehaviour {
     private Dictionary<int, int> updateEntityIndex = new Dictionary<int, int>();
     private int currentIndex;
     private int failedCount;
-    private int failedCountIndex;
+    private int maxFailedCount;
 
     void Awake()
     {
         Instance = this;
         managedUpdates = new IManagedUpdate[updateLength];
-        failedCountIndex = updateLength - 1;
+        maxFailedCount = updateLength - 1;
     }
 
     void OnDestroy()
@@ -53,7 +53,7 @@ public class ProjectileUpdateManager : MonoBehaviour {
             failedCount++;
             // Gives up after updateLength - 1 consecutive occupied slots, and the update is then
             // never scheduled; the next schedule counts afresh.
-            if (failedCount >= failedCountIndex)
+            if (failedCount >= maxFailedCount)
             {
                 Debug.LogError("Out of managed update pool, increase updateLength to solve this.");
                 failedCount = 0;

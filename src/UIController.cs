@@ -305,7 +305,7 @@ public class UIController : MonoBehaviour
             yield return wait;
         }
 
-        Transform mechRoot = null;
+        Transform previewRoot = null;
 
         if (hangar3DRoot == null)
         {
@@ -313,14 +313,14 @@ public class UIController : MonoBehaviour
             // lookup below uses literals that match LobbyScreen.PreviewTag and
             // LobbyScreen.MechRootPath. A missing tag makes FindWithTag return null, and this line
             // then throws.
-            mechRoot = GameObject.FindWithTag("HangarMechPreview").transform;
-            hangar3DRoot = mechRoot.Find("MechRoot");
+            previewRoot = GameObject.FindWithTag("HangarMechPreview").transform;
+            hangar3DRoot = previewRoot.Find("MechRoot");
         }
 
         if (lobby3DRoot == null)
         {
-            mechRoot = GameObject.FindWithTag("LobbyMechPreview").transform;
-            lobby3DRoot = mechRoot.Find("MechRoot");
+            previewRoot = GameObject.FindWithTag("LobbyMechPreview").transform;
+            lobby3DRoot = previewRoot.Find("MechRoot");
         }
 
         // Passes an empty argument array. OpenScreen closes any current screen before opening the

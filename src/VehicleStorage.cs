@@ -81,9 +81,9 @@ public class VehicleStorage : ScreenBase {
         // Only this exact keyword is handled, so the card index parsed from it is always 10.
         if (keyword == "BuySelect:10") {
             var keys = keyword.Split(new char[] {':'});
-            int structureIndex = 0;
-            if (int.TryParse(keys[1], out structureIndex)) {
-                var itemCard = this.StorageList.GetItemCard(structureIndex);
+            int cardIndex = 0;
+            if (int.TryParse(keys[1], out cardIndex)) {
+                var itemCard = this.StorageList.GetItemCard(cardIndex);
                 if (itemCard != null) {
                     return itemCard.transform;
                 }

@@ -277,11 +277,11 @@ public class VehicleStorageDetail : MonoBehaviour {
 			{
 				while (i >= requirementItemList.Count)
 				{
-					var obj = GameObject.Instantiate(requireItemPrefab, requireItemRoot) as GameObject;
+					var requireItem = GameObject.Instantiate(requireItemPrefab, requireItemRoot) as GameObject;
 
-					obj.transform.localScale = Vector3.one; // UI scales are crazy
-					obj.SetActive(false);
-					requirementItemList.Add(obj.GetComponent<MaterialItem>());
+					requireItem.transform.localScale = Vector3.one; // UI scales are crazy
+					requireItem.SetActive(false);
+					requirementItemList.Add(requireItem.GetComponent<MaterialItem>());
 				}
 			}
 
@@ -400,19 +400,19 @@ public class VehicleStorageDetail : MonoBehaviour {
 		// Earlier icons are removed first so switching cards doesn't stack them.
 		for (int i = 0; i < orthoRoot.childCount; i++)  Destroy(orthoRoot.GetChild(i).gameObject);
 		
-		foreach (var dict in currentItemCard.PlayerMech.EquippedAttachments)
+		foreach (var sideAttachments in currentItemCard.PlayerMech.EquippedAttachments)
 		{
-			int count = dict.Value.Count;
-			var parentTransformGrid = equippableGird.GetEquippableGrid(dict.Key);
+			int count = sideAttachments.Value.Count;
+			var parentTransformGrid = equippableGird.GetEquippableGrid(sideAttachments.Key);
 			for (int i = 0; i < count; i++)
 			{
-				equippedPart = dict.Value[i];
+				equippedPart = sideAttachments.Value[i];
 
-				var obj = GameObject.Instantiate(orthoPrefab, orthoRoot) as GameObject;
-				obj.transform.localScale = Vector3.one;
-				obj.transform.position = parentTransformGrid.GetEquippedPositionByGridAxis(equippedPart.EquippedGrid);
+				var orthoIcon = GameObject.Instantiate(orthoPrefab, orthoRoot) as GameObject;
+				orthoIcon.transform.localScale = Vector3.one;
+				orthoIcon.transform.position = parentTransformGrid.GetEquippedPositionByGridAxis(equippedPart.EquippedGrid);
 
-				var orthoAttachment = obj.GetComponent<OrthoAttachment>();
+				var orthoAttachment = orthoIcon.GetComponent<OrthoAttachment>();
 
 				// Starting at 0 means the start is the smaller of 0 and the lowest grid
 				// coordinate; grids at X 1 and 2 give startX 0 and max 2.

@@ -166,7 +166,7 @@ namespace DraraVan
 
         private IEnumerator RemoveAIEntityJob(int team, int spawnIndex)
         {
-            bool disable = false;
+            bool removed = false;
             if (GeneratedAIEntities.Count == 0)
                 yield break;
             foreach (var info in AIPilots.Values)
@@ -183,7 +183,7 @@ namespace DraraVan
                     if (PhotonNetwork.isMasterClient)
                         PhotonNetwork.Destroy(GeneratedAIEntities[info.PilotId]);
                     GeneratedAIEntities.Remove(info.PilotId);
-                    disable = true;
+                    removed = true;
                     if (MatchmakingControl.Instance.PlayerMechs.ContainsKey(info.PilotId))
                         MatchmakingControl.Instance.PlayerMechs.Remove(info.PilotId);
                     ExobotBattleControl.Instance.TeamCtrl.RemoveMech(info.TeamSetup.Team, info.PilotId);
@@ -191,7 +191,7 @@ namespace DraraVan
                     break;
                 }
             }
-            if (disable == false)
+            if (removed == false)
             {
                 // With no match found, the search retries every second until 10 seconds after
                 // BattleStartTime, and keeps retrying while that property is unset.

@@ -257,9 +257,9 @@ namespace DraraVan
             Vector3 angles = initArmsEulerAngles;
             if (ArmsRoot == null)
                 return;
-            Vector3 aOrigin = ArmsRoot.position;
-            float aimDistance = (Aim.Position - aOrigin).magnitude;
-            float aimHDistance = Aim.Position.y - aOrigin.y;
+            Vector3 armsOrigin = ArmsRoot.position;
+            float aimDistance = (Aim.Position - armsOrigin).magnitude;
+            float aimHDistance = Aim.Position.y - armsOrigin.y;
             // Pitch from the height difference over the straight distance; for example, aim 5
             // units above the arms at 10 units gives asin(0.5) = 30 degrees, applied as -30 plus
             // the rest pitch.
@@ -267,13 +267,13 @@ namespace DraraVan
             // Self-Arm rotate 
             ArmsRoot.localRotation = Quaternion.Slerp(ArmsRoot.localRotation, Quaternion.Euler(angles), deltaTime * 8);
 
-            Vector3 bOrigin = mechRoot.position;
-            bOrigin.y += selfMiddleOfHeight;
-            Vector3 direction = targetMiddlePos - bOrigin;
+            Vector3 bodyOrigin = mechRoot.position;
+            bodyOrigin.y += selfMiddleOfHeight;
+            Vector3 direction = targetMiddlePos - bodyOrigin;
 
             // Moves the ray start half the mech's depth toward the target, so it begins near the
             // front of this mech rather than its centre.
-            bOrigin += direction.normalized * selfSize.z * 0.5f;
+            bodyOrigin += direction.normalized * selfSize.z * 0.5f;
 
             // Part aiming, auto fire and the range display below run only in lock-on camera mode.
             if (cameraControl.CameraMode != CameraController.Mode.LOCK_ON)
@@ -288,12 +288,12 @@ namespace DraraVan
 
             // 1. 判斷是否瞄中玩家
             bool isOnPlayerHit = false;
-            RaycastHit ownerEvolvedHit;
-            if (Physics.Raycast(bOrigin, direction, out ownerEvolvedHit, 1000, commonDetectLayer))
+            RaycastHit targetRayHit;
+            if (Physics.Raycast(bodyOrigin, direction, out targetRayHit, 1000, commonDetectLayer))
             {
                 // Only a first hit on the Default layer counts; environment in between blocks
                 // aiming at parts.
-                isOnPlayerHit = ownerEvolvedHit.transform.gameObject.layer == playerLayer;
+                isOnPlayerHit = targetRayHit.transform.gameObject.layer == playerLayer;
             }
 
             // Check target is in range or not

@@ -20,9 +20,9 @@ namespace DraraVan
         /// </summary>
         private Status[] availableStatus = new Status[50];
 
-        public void InitTargetableObjects(Targetable[] tars)
+        public void InitTargetableObjects(Targetable[] targets)
         {
-            Targets = tars;
+            Targets = targets;
         }
 
         /// <summary>

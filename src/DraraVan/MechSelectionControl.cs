@@ -93,24 +93,24 @@ namespace DraraVan
 
             if(!MatchmakingControl.Instance.PlayerMechs.ContainsKey(playerId)) Debug.Log("Invalid Id: " + playerId);
 
-            var PlayerMechs = MatchmakingControl.Instance.PlayerMechs[playerId];
+            var playerMechs = MatchmakingControl.Instance.PlayerMechs[playerId];
             
             for (int index = 0; index < mechSelectButtons.Length; index++)
             {
                 // Every button starts disabled, and only surviving owned mechs re-enable theirs.
                 mechSelectButtons[index].interactable = false;
                 
-                if (index < PlayerMechs.Length)
+                if (index < playerMechs.Length)
                 {
-                    if (PlayerMechs[index].IsDestroyed)
+                    if (playerMechs[index].IsDestroyed)
                     {
                         mechNames[index].color = Color.gray;
                         mechSelectImages[index].color = new Color(0.11f, 0.11f, 0.11f, 0.5f);
                     }
                     else
                     {
-                        mechNames[index].text = PlayerMechs[index].Vehicle.Name;
-                        mechLevels[index].text = PlayerMechs[index].Vehicle.Level.ToString();
+                        mechNames[index].text = playerMechs[index].Vehicle.Name;
+                        mechLevels[index].text = playerMechs[index].Vehicle.Level.ToString();
                         mechSelectButtons[index].interactable = true;
                     }
                 }
@@ -176,12 +176,12 @@ namespace DraraVan
         private void AutoSelectMech()
         {
             string playerId = PhotonNetwork.player.CustomProperties["GameSparksPlayerId"].ToString();
-            var PlayerMechs = MatchmakingControl.Instance.PlayerMechs[playerId];
+            var playerMechs = MatchmakingControl.Instance.PlayerMechs[playerId];
             // If every mech is destroyed, this falls back to index 0.
             int selectIndex = 0;
-            for (int i = 0; i < PlayerMechs.Length; i++)
+            for (int i = 0; i < playerMechs.Length; i++)
             {   
-                if (PlayerMechs[i].IsDestroyed == false)
+                if (playerMechs[i].IsDestroyed == false)
                 {
                     selectIndex = i;
                     break;

@@ -48,7 +48,7 @@ namespace DraraVan
             Vector3 pos = muzzle.position + transform.TransformVector(muzzleMovement) + muzzle.forward * deltaTime * attachment.Spec.BulletSpeed;
             Quaternion muzzleRotation = Quaternion.Euler(UnityEngine.Random.onUnitSphere * attachment.Spec.Dispersion) * muzzle.rotation;
             PoolManager.Pools["FX"].Spawn(MuzzleFX, muzzle.position, muzzleRotation, muzzleHelper.MuzzleFollower);
-            Transform missile = PoolManager.Pools["FX"].Spawn(BulletProjectile, pos, muzzleRotation);
+            Transform projectile = PoolManager.Pools["FX"].Spawn(BulletProjectile, pos, muzzleRotation);
             
             MasterAudio.PlaySound3DAtVector3AndForget(Name, pos);
                 
@@ -69,19 +69,19 @@ namespace DraraVan
                     target = hitInfo.collider.GetComponent<Status>() == null ? hitInfo.transform : hitInfo.collider.transform;
                 }
             }
-            var component = missile.GetComponent<Missile>();
-            component.Settings.Velocity = attachment.Spec.BulletSpeed;
-            component.Settings.LifeTime = bulletLifeTime;
-            component.Settings.Weapon = this;
-            component.Settings.ImpactFX = ImpactFX;
-            component.Settings.Target = target;
-            component.Settings.Owner = Owner.gameObject;
-            component.Settings.WhiffFX = ImpactWhiffFX;
-            component.Settings.ExplosionSFX = explosionSFXName;
-            component.Settings.DelayBulletDespawnTime = DelayBulletDespawnTime;
+            var missile = projectile.GetComponent<Missile>();
+            missile.Settings.Velocity = attachment.Spec.BulletSpeed;
+            missile.Settings.LifeTime = bulletLifeTime;
+            missile.Settings.Weapon = this;
+            missile.Settings.ImpactFX = ImpactFX;
+            missile.Settings.Target = target;
+            missile.Settings.Owner = Owner.gameObject;
+            missile.Settings.WhiffFX = ImpactWhiffFX;
+            missile.Settings.ExplosionSFX = explosionSFXName;
+            missile.Settings.DelayBulletDespawnTime = DelayBulletDespawnTime;
             // Settings are written before Initialize so the missile starts with this shot's values
             // rather than those left from its last pooled use.
-            component.Settings.InitialVelocityFactor = 1.5f;
+            missile.Settings.InitialVelocityFactor = 1.5f;
 
             // Random.Range with int arguments excludes the upper bound, so this gives 1 to 5 here
             // and 1 to 2 for the angle below.
@@ -89,7 +89,7 @@ namespace DraraVan
             MinMaxInt minMaxVelocityFactor = new MinMaxInt(-randomInitVelocityFactor, -randomInitVelocityFactor);
             int randomAngle = Random.Range(1, 3);
             MinMaxInt minMaxInitAngle = new MinMaxInt(-randomAngle, randomAngle);
-            component.Initialize(minMaxVelocityFactor, minMaxInitAngle);
+            missile.Initialize(minMaxVelocityFactor, minMaxInitAngle);
 
             
             // The x index advances first and wraps into the next y row. Both indices wrap, so the

@@ -35,17 +35,17 @@ namespace DraraVan
            
             MasterAudio.PlaySound3DAtVector3AndForget(Name, pos);
                 
-            var component = bullet.GetComponent<BulletProjectile>();
-            component.Velocity = attachment.Spec.BulletSpeed;
-            component.LifeTime = bulletLifeTime;
-            component.Weapon = this;
-            component.ImpactFX = ImpactFX;
-            component.ImpactWhiffFX = ImpactWhiffFX;
-            component.DelayBulletDespawnTime = DelayBulletDespawnTime;
-            component.Range = attachment.Spec.Range;
+            var projectile = bullet.GetComponent<BulletProjectile>();
+            projectile.Velocity = attachment.Spec.BulletSpeed;
+            projectile.LifeTime = bulletLifeTime;
+            projectile.Weapon = this;
+            projectile.ImpactFX = ImpactFX;
+            projectile.ImpactWhiffFX = ImpactWhiffFX;
+            projectile.DelayBulletDespawnTime = DelayBulletDespawnTime;
+            projectile.Range = attachment.Spec.Range;
             // A pooled instance is called explicitly here so it re-reads the fields set just
             // above.
-            component.OnSpawned(false, false, new RaycastHit());
+            projectile.OnSpawned(false, false, new RaycastHit());
         }
     }
 }

@@ -73,15 +73,15 @@ namespace DraraVan
                 var bulletOffsetPosition = new Vector3(matrix[0] * -muzzleGap, matrix[1] * -muzzleGap, muzzle.localPosition.z);
                 Vector3 pos = muzzle.position + transform.TransformVector(bulletStartPosition + bulletOffsetPosition) + muzzle.forward * deltaTime * attachment.Spec.BulletSpeed;
                 var rotation = Quaternion.Euler(Random.onUnitSphere * attachment.Spec.Dispersion) * muzzle.rotation;
-                var component = PoolManager.Pools["FX"].Spawn(BulletProjectile, pos, rotation).GetComponent<BulletProjectile>();
-                component.ImpactFX = ImpactFX;
-                component.ImpactWhiffFX = ImpactWhiffFX;
-                component.Velocity = attachment.Spec.BulletSpeed;
-                component.LifeTime = bulletLifeTime;
-                component.Weapon = this;
-                component.layerMask = layerMask;
-                component.Range = attachment.Spec.Range;
-                component.OnSpawned(false,false,new RaycastHit());
+                var projectile = PoolManager.Pools["FX"].Spawn(BulletProjectile, pos, rotation).GetComponent<BulletProjectile>();
+                projectile.ImpactFX = ImpactFX;
+                projectile.ImpactWhiffFX = ImpactWhiffFX;
+                projectile.Velocity = attachment.Spec.BulletSpeed;
+                projectile.LifeTime = bulletLifeTime;
+                projectile.Weapon = this;
+                projectile.layerMask = layerMask;
+                projectile.Range = attachment.Spec.Range;
+                projectile.OnSpawned(false,false,new RaycastHit());
 
                 matrix[0]++;
 
