@@ -138,10 +138,6 @@ public class EquippableGrids : MonoBehaviour
         }
         else if (side == EquipSide.Back)
         {
-            gridParent.localPosition = new Vector3(gridParent.localPosition.x,
-                                                   gridParent.localPosition.y,
-                                                   gridParent.localPosition.z);
-
         }
         else
         {

@@ -16,7 +16,7 @@ public class FastBulletProjectile : BulletProjectile {
         Vector3 bulletDir = mTransform.forward;
 
         if (isHitDetected == false) {
-            isHit = Physics.Raycast(bulletPos, bulletDir, out hit, Range, (int)layerMask);
+            isHit = Physics.Raycast(bulletPos, bulletDir, out hit, Range, layerMask);
         }
         else {
             isHit = _isHit;

@@ -130,8 +130,8 @@ public class ItemAcquiredView : ModalBackEvent {
 
         // Uses the same id ranges as ShowRewardData: below 1000 or above 40000 is a resource,
         // otherwise a part.
-        if ((int)reward.Id < 1000
-            || (int)reward.Id > 40000)
+        if (reward.Id < 1000
+            || reward.Id > 40000)
         {
             this.acquiredResourceDetail.InitItem(reward);
         }
@@ -182,8 +182,8 @@ public class ItemAcquiredView : ModalBackEvent {
     /// </summary>
     private void ShowRewardData()
     {
-        if (((int)rewards[rewardIndex].Id < 1000)
-            || ((int)rewards[rewardIndex].Id > 40000))
+        if ((rewards[rewardIndex].Id < 1000)
+            || (rewards[rewardIndex].Id > 40000))
         {
             state = ChestRewardState.Item;
             this.acquiredResourceDetail.InitItem(rewards[rewardIndex]);

@@ -126,7 +126,7 @@ public class PlayerLevelUpModalView : ModalBackEvent
         CraftRequirement[] craftRequirement = GameMain.Instance.CraftRequirements.Where(x => x.LevelRequirement == this.level).ToArray();
         int length = craftRequirement.Length;
         // unlockText is shown only when at least one part unlocks.
-        unlockText.gameObject.SetActive(length > 0);
+        unlockText.SetActive(length > 0);
 
         if (length > 0)
         {

@@ -598,7 +598,7 @@ public class UIController : MonoBehaviour
         // Five league numbers share one icon, rounded up: leagues 1 to 5 give League1, 6 to 10
         // give League2, and 11 gives League3. League 0 or a negative league gives League0 or
         // lower, which falls through to the League1 fallback.
-        int leagueNo = (int)System.Math.Ceiling((float)league / 5f);
+        int leagueNo = (int)System.Math.Ceiling(league / 5f);
 
         sprite = LeagueAtlas.GetSprite(strLeagueTitle + leagueNo);
 

@@ -81,7 +81,7 @@ public class VehicleItemCard : MonoBehaviour
     }
 
     public void SelectItem(bool isSelect) {
-        selectionObj.gameObject.SetActive(isSelect);
+        selectionObj.SetActive(isSelect);
     }
 
     /// <summary>

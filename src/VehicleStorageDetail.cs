@@ -190,7 +190,7 @@ public class VehicleStorageDetail : MonoBehaviour {
         // Waits one frame so the loading indicator is drawn before the instantiation.
         yield return null;
 
-        vehicleModelTemp = GameObject.Instantiate (VehiclePool.Instance.Pool[playerMech.Vehicle.Model]) as GameObject;
+        vehicleModelTemp = GameObject.Instantiate (VehiclePool.Instance.Pool[playerMech.Vehicle.Model]);
         vehicleModelTemp.SetActive (true);
 
         if (vehicleModelRoot == null)
@@ -277,7 +277,7 @@ public class VehicleStorageDetail : MonoBehaviour {
 			{
 				while (i >= requirementItemList.Count)
 				{
-					var requireItem = GameObject.Instantiate(requireItemPrefab, requireItemRoot) as GameObject;
+					var requireItem = GameObject.Instantiate(requireItemPrefab, requireItemRoot);
 
 					requireItem.transform.localScale = Vector3.one; // UI scales are crazy
 					requireItem.SetActive(false);
@@ -289,7 +289,7 @@ public class VehicleStorageDetail : MonoBehaviour {
 			// and the cast truncates, so 5 at 0.75 gives 3.
 			if (id < 1000 && currentItemCard.VehicleShopData.PromoPrice < 1)
 			{
-				amount = (int)((float)amount * currentItemCard.VehicleShopData.PromoPrice) ;
+				amount = (int)(amount * currentItemCard.VehicleShopData.PromoPrice) ;
 			}
 			
 			// These toggles run for each requirement, so the last requirement decides which buy
@@ -408,7 +408,7 @@ public class VehicleStorageDetail : MonoBehaviour {
 			{
 				equippedPart = sideAttachments.Value[i];
 
-				var orthoIcon = GameObject.Instantiate(orthoPrefab, orthoRoot) as GameObject;
+				var orthoIcon = GameObject.Instantiate(orthoPrefab, orthoRoot);
 				orthoIcon.transform.localScale = Vector3.one;
 				orthoIcon.transform.position = parentTransformGrid.GetEquippedPositionByGridAxis(equippedPart.EquippedGrid);
 

@@ -94,7 +94,7 @@ namespace TurboSquad
 
             for(int i = 0; i < tutorialDatas.Length; i++)
             {
-                if(tutorialDatas[i].TutorialChapter == chapter.ToString())
+                if(tutorialDatas[i].TutorialChapter == chapter)
                 {
                     return tutorialDatas[i];
                 }
