@@ -540,16 +540,15 @@ public class CraftItemDetail : MonoBehaviour
         {
             requirementItem = requirement.RequirementItmes[i];
 
-            //1 = metal, 2 = gems
             if (requirementItem.ID < 1000)
             {
-                // A currency ID other than 1 or 2 is never checked here and does not block
+                // A currency other than metal or gems is never checked here and does not block
                 // crafting.
-                if (requirementItem.ID == 1 && GameMain.Instance.Player.Metal < requirementItem.Amount)
+                if (requirementItem.ID == (int)CurrencyType.Metal && GameMain.Instance.Player.Metal < requirementItem.Amount)
                 {
                     return false;
                 }
-                else if (requirementItem.ID == 2 && GameMain.Instance.Player.Gems < requirementItem.Amount)
+                else if (requirementItem.ID == (int)CurrencyType.Gems && GameMain.Instance.Player.Gems < requirementItem.Amount)
                 {
                     return false;
                 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
 using Mech.Data;
+using TurboSquad;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -164,12 +165,12 @@ public class PlayerLevelUpModalView : ModalBackEvent
         for (int i = 0; i < rewards.Length; i++)
         {
             // Id 1 is logged and shown as metal, and id 3 as token. Any other id is ignored.
-            if (rewards[i].Id == 1)
+            if (rewards[i].Id == (int)CurrencyType.Metal)
             {
                 GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Metal", rewards[i].Amount, "Reward", "LevelUp");
                 metalAmountText.text = rewards[i].Amount.ToString();
             }
-            else if (rewards[i].Id == 3)
+            else if (rewards[i].Id == (int)CurrencyType.Token)
             {
                 GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Token", rewards[i].Amount, "Reward", "LevelUp");
                 // The token amount is added to LastReceivedToken, which ShowReceivedTokenAnim
